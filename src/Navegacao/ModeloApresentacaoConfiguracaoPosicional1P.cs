@@ -1,0 +1,32 @@
+using System.Threading;
+using Solribex.Framework.Aplicacao.Messaging;
+using Solribex.Maquina.Apresentacao.ModeloApresentacao.Cadastro;
+using Solribex.Maquina.Cadastro.ModeloAplicacao.DominioControlador.Controladores;
+using Solribex.Maquina.Cadastro.ServicoAplicacao.DominioCapacidade.ModuloFertilizacao.ConfiguracaoAplicativos;
+using Solribex.Maquina.Controladores.AplicativoFertil.ModeloApresentacao.Base;
+using Solribex.Maquina.Controladores.ControladorFertil.ModeloApresentacao.Controladores;
+using Solribex.Maquina.Controladores.ControladorNavegacao.ModeloApresentacao.Controladores;
+using Solribex.Presentation.View;
+
+namespace Solribex.Maquina.Controladores.AplicativoFertil.ModeloApresentacao.Navegacao;
+
+public class ModeloApresentacaoConfiguracaoPosicional1P : Cadastro.ModeloConfiguracaoFertilizacao<ControladorFertilProduto1Posicional, ControladorNavegacao.ModeloApresentacao.Cadastro.ModeloControladorNavegacao>, ComandosFertilizacaoBasica
+{
+    public ModeloApresentacaoConfiguracaoPosicional1P(Bus bus, MessageDialog messageDialog, SynchronizationContext synchronizatonContext, NavigationController navigationController,
+        ModeloAplicacaoFertilizacaoBasica fertilizacaoBasica, Cadastro.ModeloAplicativoFertilizacao modeloAplicativo, ControladorFertilProduto1Posicional controladorSolido)
+        : base(bus, messageDialog, synchronizatonContext, navigationController, ServicoConfiguracaoAplicativoFertilizacao.ConfiguracaoAplicativo(IdentidadeConfiguracaoAplicativoFertilizacao.Padrao), modeloAplicativo, controladorSolido, null)
+    {
+        ComandoDose = new SynchronizedCommand(() => fertilizacaoBasica.TaskDose(ModeloControlador), SynchronizationBehavior.Block, true);
+        ComandoAlarme = new SynchronizedCommand(() => fertilizacaoBasica.TaskAlarme(ModeloControlador.Identidade), SynchronizationBehavior.Block, true);
+        ComandoAbastecerTanque = new SynchronizedCommand(() => fertilizacaoBasica.TaskTanque(ModeloControlador), SynchronizationBehavior.Block, true);
+        ComandoCalibracao = new SynchronizedCommand(() => fertilizacaoBasica.TaskCalibracao(ModeloControlador, ModeloControlador.Sensores.DoseTeoricaP1 ?? 0, null, null), SynchronizationBehavior.Block, true);
+        ComandoSimulacao = new SynchronizedCommand(() => fertilizacaoBasica.TaskSimulacao(ModeloControlador), SynchronizationBehavior.Block, true);
+        ComandoInformacaoGps = new SynchronizedCommand(fertilizacaoBasica.TaskInformacaoGps, SynchronizationBehavior.Block, true);
+    }
+    public System.Windows.Input.ICommand ComandoDose { get; }
+    public System.Windows.Input.ICommand ComandoAlarme { get; }
+    public System.Windows.Input.ICommand ComandoAbastecerTanque { get; }
+    public System.Windows.Input.ICommand ComandoCalibracao { get; }
+    public System.Windows.Input.ICommand ComandoSimulacao { get; }
+    public System.Windows.Input.ICommand ComandoInformacaoGps { get; }
+}

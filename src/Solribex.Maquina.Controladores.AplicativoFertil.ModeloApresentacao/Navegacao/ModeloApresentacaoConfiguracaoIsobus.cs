@@ -1,0 +1,114 @@
+using Autofac;
+using System.Threading;
+using System.Windows.Input;
+using Solribex.Framework.Aplicacao.Messaging;
+using Solribex.Mathematics.Model.Dimensions.Time;
+using Solribex.Maquina.Controladores.AplicativoFertil.ModeloApresentacao.Base;
+using Solribex.Maquina.Controladores.AplicativoFertil.ModeloApresentacao.Cadastro;
+using Solribex.Maquina.Controladores.ControladorFertil.ModeloApresentacao.Controladores;
+using Solribex.Maquina.Controladores.ControladorNavegacao.ModeloApresentacao.Controladores;
+using Solribex.Maquina.Controladores.ControladorNavegacao.ModeloApresentacao.Cadastro;
+using Solribex.Maquina.Controladores.ControladorNavegacao.ModeloApresentacao.Implementos.Cadastro;
+using Solribex.Maquina.Cadastro.ServicoAplicacao;
+using Solribex.Maquina.Cadastro.ServicoAplicacao.DominioCapacidade.ModuloFertilizacao.ConfiguracaoAplicativos;
+using Solribex.Presentation.View;
+using Solribex.Maquina.Cadastro.ModeloAplicacao.DominioControlador.Controladores;
+using Solribex.Maquina.Controladores.ControladorFertil.ModeloApresentacao.Cadastro;
+
+
+namespace Solribex.Maquina.Controladores.AplicativoFertil.ModeloApresentacao.Navegacao
+{  
+   public class ModeloApresentacaoConfiguracaoIsobus : 
+   ModeloConfiguracaoFertilizacao<ControladorFertilIsobus, ModeloControladorNavegacao>,   
+   ComandosFertilizacaoBasica
+   {
+   		
+      //FERTILIZAÇÃO BASICA - ULTILIZA APENAS PARA CONFIGURAR TIPOS COMANDOS.
+      private readonly ModeloAplicacaoFertilizacaoBasica fertilizacaoBasica;      
+      
+      public ModeloApresentacaoConfiguracaoIsobus
+      (      
+             Bus bus,     
+      	     MessageDialog messageDialog,
+      	     SynchronizationContext synchronizatonContext, 		   
+             NavigationController navigationController,
+               
+             ModeloAplicacaoFertilizacaoBasica fertilizacaoBasica,
+             ModeloAplicativoFertilizacao modeloAplicativo,
+             ControladorFertilIsobus controladorSolido
+      ) : 
+
+      base  
+      (        
+      	     bus,
+       	     messageDialog,
+         	 synchronizatonContext,  
+           	 navigationController,
+           
+             ServicoConfiguracaoAplicativoFertilizacao.ConfiguracaoAplicativo
+             (
+                    IdentidadeConfiguracaoAplicativoFertilizacao.ConfiguracaoFertilIsobus
+             ),
+             
+             modeloAplicativo,
+             controladorSolido,
+                null
+      )        
+      {
+      	  this.fertilizacaoBasica = fertilizacaoBasica;
+          
+            ComandoDose = new SynchronizedCommand
+            (
+          	    () => fertilizacaoBasica.TaskDose(ModeloControlador)			 
+            );     
+                               
+            ComandoAlarme = new SynchronizedCommand
+            (
+                () => fertilizacaoBasica.TaskAlarme(ModeloControlador.Identidade)			 
+            );
+                           
+            ComandoAbastecerTanque = new SynchronizedCommand
+            (
+                () => fertilizacaoBasica.TaskTanque(ModeloControlador)			 
+            );  
+                               
+            ComandoCalibracao = new SynchronizedCommand
+            (                                
+               () =>  fertilizacaoBasica.TaskCalibracao
+               (     
+               		 ModeloControlador,    
+               		 ModeloControlador.Sensores.DoseTeoricaP1.GetValueOrDefault(),
+               		 ModeloControlador.Sensores.DoseTeoricaP2.GetValueOrDefault(),
+               		 ModeloControlador.Sensores.DoseTeoricaP3.GetValueOrDefault()	
+               )                 
+            );             
+             
+             ComandoSimulacao = new SynchronizedCommand
+			(                                
+               () =>  fertilizacaoBasica.TaskSimulacao
+               (     
+               		 ModeloControlador 
+               )                 
+            ); 
+            ComandoInformacaoGps = new SynchronizedCommand
+            (
+                () => fertilizacaoBasica.TaskInformacaoGps()			 
+            );             
+      }	
+      
+          
+      public ICommand ComandoDose {get; }    
+      public ICommand ComandoAlarme {get; }                                 
+      public ICommand ComandoAbastecerTanque {get; }       
+      public ICommand ComandoCalibracao {get; }       
+      public ICommand ComandoSimulacao {get; }
+      public ICommand ComandoInformacaoGps {get; }
+      
+      //IMPLEMENTAÇÃO DA INTERFACE COMANDOS BASICOS DO APLICATIVO DE FERTILIZAÇÃO
+      ICommand ComandosFertilizacaoBasica.ComandoAlterarStatusSecao {get => base.ComandoAlterarStatusSecao;}
+      ICommand ComandosFertilizacaoBasica.ComandoAlterarStatus {get => base.ComandoAlterarStatus;}
+      ICommand ComandosFertilizacaoBasica.ComandoAlterarCorte {get => base.ComandoAlterarCorte;}
+      ICommand ComandosFertilizacaoBasica.ComandoAlterarCorteSecao {get => base.ComandoAlterarCorteSecao;}    
+      ICommand ComandosFertilizacaoBasica.ComandoVoltar {get => base.ComandoVoltar;}
+   }
+}
