@@ -1,6 +1,5 @@
 using System.Threading;
 using Solribex.Framework.Aplicacao.Messaging;
-using Solribex.Maquina.Apresentacao.ModeloApresentacao.Cadastro;
 using Solribex.Maquina.Cadastro.ModeloAplicacao.DominioControlador.Controladores;
 using Solribex.Maquina.Cadastro.ServicoAplicacao.DominioCapacidade.ModuloFertilizacao.ConfiguracaoAplicativos;
 using Solribex.Maquina.Controladores.AplicativoFertil.ModeloApresentacao.Base;

@@ -8,7 +8,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Solribex.Framework.Aplicacao.Messaging;
-using Solribex.Maquina.Cadastro.ModeloAplicacao.DominioOperacao.Legendas;
 using Solribex.Maquina.Cadastro.ServicoAplicacao.DominioCapacidade.ModuloBase.Trabalhos;
 using Solribex.Mathematics.Infraestrutura.KDTree;
 using Solribex.Mathematics.Infraestrutura.KDTree.Constrained.DoublePrecision;

@@ -4,19 +4,13 @@ using System.Windows.Input;
 using System.Linq;
 using Solribex.Framework.Aplicacao.Messaging;
 using Solribex.Maquina.Cadastro.ModeloAplicacao;
-using Solribex.Maquina.Cadastro.ModuloBase;
 using Solribex.Maquina.Cadastro.ServicoAplicacao.DominioCapacidade.ModuloBase.Trabalhos;
-using Solribex.Maquina.Cadastro.ServicoAplicacao.DominioCapacidade.ModuloBase.Trabalhos.CompositionModel;
 using Solribex.Maquina.Cadastro.ServicoAplicacao.DominioCapacidade.ModuloBase.Trabalhos.Dados;
 using Solribex.Maquina.Cadastro.ServicoAplicacao.DominioControlador.ModuloFertil.TiposControlador;
 using Solribex.Maquina.Controladores.AplicativoFertil.ModeloApresentacao.Base;
 using Solribex.Maquina.Controladores.ControladorFertil.ModeloApresentacao;
 using Solribex.Maquina.Controladores.ControladorFertil.ModeloApresentacao.Cadastro;
 using Solribex.Maquina.Mensagens.ModuloCapacidade.Trabalhos;
-using Solribex.Maquina.Mensagens.PadraoTrabalho.PadraoTrabalhoFertil.Command;
-using Solribex.Maquina.Mensagens.PadraoTrabalho.PadraoTrabalhoFertil.Query;
-using Solribex.Mapa.Mensagens.Shape;
-using Solribex.Mathematics.Model.VectorClasses;
 using Solribex.Presentation.View;
 using Solribex.Presentation.View.Extensions;
 
@@ -125,14 +119,6 @@ namespace Solribex.Maquina.Controladores.AplicativoFertil.ModeloApresentacao
                 });
             };
 
-            TipoControladorFertil = ModeloControlador.Controlador switch
-            {
-                IdentidadeFertilizante2P => TiposControladorFertil.Fertilizante2P,
-                IdentidadeFertilizante3P => TiposControladorFertil.Fertilizante3P,
-                IdentidadeSecador => TiposControladorFertil.Secador,
-                _ => TiposControladorFertil.Fertilizante2P
-            };
-
             ModeloControlador.ParametrosFertilChanged += async () =>
             {
                 SynchronizationContext.Execute(async () =>
@@ -141,7 +127,7 @@ namespace Solribex.Maquina.Controladores.AplicativoFertil.ModeloApresentacao
                 });
             };
 
-            if (ModeloControlador.Controlador.Parametros.P2 != null)
+            if (ModeloControlador.Parametros.NomeProdutoP2 != null)
             {
                 Produto2Ativo = true;
             }
@@ -150,16 +136,16 @@ namespace Solribex.Maquina.Controladores.AplicativoFertil.ModeloApresentacao
                 Produto2Ativo = false;
             }
 
-            if (ModeloControlador.Controlador.Parametros.P3 != null)
+            if (ModeloControlador.Parametros.NomeProdutoP3 != null)
                 Produto3Ativo = true;
             else
             {
                 Produto3Ativo = false;
             }
 
-            Produto1.NomeDoProduto = ModeloControlador.Controlador.Parametros.P1;
-            Produto2.NomeDoProduto = ModeloControlador.Controlador.Parametros.P2;
-            Produto3.NomeDoProduto = ModeloControlador.Controlador.Parametros.P3;
+            Produto1.NomeDoProduto = ModeloControlador.Parametros.NomeProdutoP1;
+            Produto2.NomeDoProduto = ModeloControlador.Parametros.NomeProdutoP2;
+            Produto3.NomeDoProduto = ModeloControlador.Parametros.NomeProdutoP3;
         }
 
         protected async Task<bool> TaskComandoSalvar()

@@ -144,6 +144,13 @@ public class ModeloAplicativoFertilizacao : ModeloAplicativoBase
         return Task.CompletedTask;
     }
 
+    private static class dp
+    {
+        public const string Parametros = nameof(ModeloAplicativoFertilizacao.Parametros);
+        public const string ParametrosEditaveis = nameof(ModeloAplicativoFertilizacao.ParametrosEditaveis);
+        public const string IdentidadeConfiguracaoAplicativoFertilizacao = nameof(ModeloAplicativoFertilizacao.IdentidadeConfiguracaoAplicativoFertilizacao);
+    }
+
     protected override ColecaoParametroAplicativo ObterParametrosEditaveis()
     {
         return ServicoAplicativoFertilizacao.ObterColecao(ParametrosEditaveis);

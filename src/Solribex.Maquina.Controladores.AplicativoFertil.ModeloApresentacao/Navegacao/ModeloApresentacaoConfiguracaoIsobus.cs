@@ -8,7 +8,6 @@ using Solribex.Maquina.Controladores.AplicativoFertil.ModeloApresentacao.Cadastr
 using Solribex.Maquina.Controladores.ControladorFertil.ModeloApresentacao.Controladores;
 using Solribex.Maquina.Controladores.ControladorNavegacao.ModeloApresentacao.Controladores;
 using Solribex.Maquina.Controladores.ControladorNavegacao.ModeloApresentacao.Cadastro;
-using Solribex.Maquina.Controladores.ControladorNavegacao.ModeloApresentacao.Implementos.Cadastro;
 using Solribex.Maquina.Cadastro.ServicoAplicacao;
 using Solribex.Maquina.Cadastro.ServicoAplicacao.DominioCapacidade.ModuloFertilizacao.ConfiguracaoAplicativos;
 using Solribex.Presentation.View;

@@ -9,10 +9,10 @@ public partial class ModeloApresentacaoRelatorioTrabalho
 {
     private string trabalhadoPorcentagem = string.Empty;
 
-    private Cadastro.ServicoAplicacao.DominioControlador.ModuloFertil.Indicadores.IndicadoresFertil
+    private Maquina.Cadastro.ServicoAplicacao.DominioControlador.ModuloFertil.Indicadores.IndicadoresFertil
     indicadoresGeral = new();
 
-    private Cadastro.ServicoAplicacao.DominioControlador.ModuloFertil.Indicadores.IndicadoresFertil indicadoresAtual = new();
+    private Maquina.Cadastro.ServicoAplicacao.DominioControlador.ModuloFertil.Indicadores.IndicadoresFertil indicadoresAtual = new();
 
     /// <summary>
     /// Gets a ObservableCollection of string representing the general observable list.
@@ -30,7 +30,7 @@ public partial class ModeloApresentacaoRelatorioTrabalho
             SynchronizationContext synchronizationContext)
             : base(bus, messageDialog, synchronizationContext, navigationController)
     {
-        Indicadores = new Cadastro.ServicoAplicacao.DominioControlador.ModuloFertil.Indicadores.IndicadoresFertil();
+        Indicadores = new Maquina.Cadastro.ServicoAplicacao.DominioControlador.ModuloFertil.Indicadores.IndicadoresFertil();
     }
 
     /// <summary>
@@ -134,7 +134,7 @@ public partial class ModeloApresentacaoRelatorioTrabalho
         }
     }
 
-    private Cadastro.ServicoAplicacao.DominioControlador.ModuloFertil.Indicadores.IndicadoresFertil indicadores = new(
+    private Maquina.Cadastro.ServicoAplicacao.DominioControlador.ModuloFertil.Indicadores.IndicadoresFertil indicadores = new(
         0f,
         0f,
         0f,
@@ -159,7 +159,7 @@ public partial class ModeloApresentacaoRelatorioTrabalho
     /// <summary>
     /// Gets or sets the Indicators object value.
     /// </summary>
-    public Cadastro.ServicoAplicacao.DominioControlador.ModuloFertil.Indicadores.IndicadoresFertil Indicadores
+    public Maquina.Cadastro.ServicoAplicacao.DominioControlador.ModuloFertil.Indicadores.IndicadoresFertil Indicadores
     {
         get => indicadores;
         private set
@@ -190,7 +190,7 @@ public partial class ModeloApresentacaoRelatorioTrabalho
     /// <param name="input">The controller type identity.</param>
     /// <returns>A task that finishes when the report is loaded.</returns>
     protected override async Task OnRunStarting(
-            Cadastro.ServicoAplicacao.DominioControlador.ModuloFertil.
+            Maquina.Cadastro.ServicoAplicacao.DominioControlador.ModuloFertil.
                 TiposControlador.IdentidadeTipoControladorFertil input)
     {
         await base.OnRunStarting(input);
@@ -215,7 +215,7 @@ public partial class ModeloApresentacaoRelatorioTrabalho
                                 Mensagens.ModuloCapacidade.TrabalhosPorAplicacao.
                                 Dados.IdentidadeTrabalhoPorAplicacao
                                         (ModeloControlador.SessaoDoDispositivo.Comando.IdentidadeTrabalho,
-                                            Cadastro.ServicoAplicacao.DominioControlador.ModuloBase.
+                                            Maquina.Cadastro.ServicoAplicacao.DominioControlador.ModuloBase.
                                             TiposAplicacao.FabricaIdentidadeTipoAplicacao.Fertil),
                         0,
                         100,
@@ -259,7 +259,7 @@ public partial class ModeloApresentacaoRelatorioTrabalho
 
         NomeDoTrabalhoSelecionado = trabalho.Nome;
 
-        indicadoresGeral = new Cadastro.ServicoAplicacao.
+        indicadoresGeral = new Maquina.Cadastro.ServicoAplicacao.
                 DominioControlador.ModuloFertil.Indicadores.IndicadoresFertil(0f,
                 0f,
                 0f,
@@ -281,7 +281,7 @@ public partial class ModeloApresentacaoRelatorioTrabalho
                 0f,
                 0f);
 
-        indicadoresAtual = new Cadastro.ServicoAplicacao.
+        indicadoresAtual = new Maquina.Cadastro.ServicoAplicacao.
                 DominioControlador.ModuloFertil.Indicadores.IndicadoresFertil(0f,
                 0f,
                 0f,
@@ -334,7 +334,7 @@ public partial class ModeloApresentacaoRelatorioTrabalho
         foreach (var sessoesDeTrabalhos in sessaoesDeTrabalho)
         {
             var page =
-                    new Cadastro.ServicoAplicacao.DominioControlador.ModuloFertil.Indicadores.
+                    new Maquina.Cadastro.ServicoAplicacao.DominioControlador.ModuloFertil.Indicadores.
                         IndicadoresFertil();
 
             page.SubstituirValores(sessoesDeTrabalhos.ColecaoValorIndicador.ListaIndicadores,

@@ -21,7 +21,6 @@ using Solribex.Mapa.Mensagens.Veiculos.Dados;
 using Solribex.Maquina.Cadastro.ModeloAplicacao;
 using Solribex.Maquina.Cadastro.ServicoAplicacao.DominioCapacidade.ModuloBase.Trabalhos.Dados;
 using Solribex.Maquina.Controladores.AplicativoFertil.ModeloApresentacao.Base;
-using Solribex.Maquina.Cadastro.ModeloAplicacao.DominioOperacao.Legendas;
 using Solribex.Maquina.Controladores.ControladorFertil.ModeloApresentacao;
 using Solribex.Mathematics.Infraestrutura.KDTree.Constrained.DoublePrecision;
 using Solribex.Mathematics.Model.Drawing;

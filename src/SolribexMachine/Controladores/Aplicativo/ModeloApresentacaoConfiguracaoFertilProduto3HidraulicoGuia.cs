@@ -39,7 +39,7 @@ namespace Solribex.Maquina.Controladores.AplicativoFertil.ModeloApresentacao.Nav
             base(bus,
                 messageDialog, synchronizatonContext, navigationController,
             ServicoConfiguracaoAplicativoFertilizacao.ConfiguracaoAplicativo(IdentidadeConfiguracaoAplicativoFertilizacao.Configuracao9), modeloAplicativo,
-            controladorSolido)
+            controladorSolido, null)
         {
             this.fertilizacaoBasica = fertilizacaoBasica;
             ComandoDose = new SynchronizedCommand(() => fertilizacaoBasica.TaskDose(ModeloControlador));

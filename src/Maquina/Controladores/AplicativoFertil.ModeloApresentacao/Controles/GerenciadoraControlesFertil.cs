@@ -13,4 +13,5 @@ internal sealed class PolygonKdTreeElement : Point2DIndexable
         this.id = id;
     }
     public uint ID => id;
+    public Point2D Position => position;
 }

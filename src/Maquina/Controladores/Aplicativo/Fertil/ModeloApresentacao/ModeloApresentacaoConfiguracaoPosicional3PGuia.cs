@@ -4,7 +4,6 @@ namespace Solribex.Maquina.Controladores.AplicativoFertil.ModeloApresentacao.Nav
     using Solribex.Framework.Aplicacao.Messaging;
     using Solribex.Mathematics.Model.Dimensions.Time;
     using Solribex.Presentation.View;
-    using Solribex.Maquina.Cadastro.ModeloAplicacao.DominioControlador.ModuloFertil.Produtos;
     using Solribex.Maquina.Controladores.AplicativoFertil.ModeloApresentacao.Base;
     using Solribex.Maquina.Controladores.AplicativoFertil.ModeloApresentacao.Cadastro;
     using Solribex.Maquina.Controladores.ControladorFertil.ModeloApresentacao.Cadastro;

@@ -6,7 +6,7 @@ using Solribex.Mathematics.Model.Drawing;
 using Solribex.Mathematics.Model.Legends;
 using Solribex.Validation;
 
-namespace Solribex.Maquina.Controladores.Fertil.Aplicativo.ModeloApresentacao.Utils;
+namespace Solribex.Maquina.Controladores.AplicativoFertil.ModeloApresentacao;
 
 public partial class LegendaAscendingCustomStrategyFertil : LegendWithPaint
 {
