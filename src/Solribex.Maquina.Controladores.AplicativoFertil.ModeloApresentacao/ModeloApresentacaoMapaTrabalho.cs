@@ -905,6 +905,7 @@ public partial class ModeloApresentacaoMapaTrabalho : ModeloApresentacaoControla
 				break;
 			case IdentidadeTipoControladorFertil.Misturador_Tatico_Fertil:
 			case IdentidadeTipoControladorFertil.Misturador_Tatico_Com_Read_Map_Fertil:
+			case IdentidadeTipoControladorFertil.Fertilizacao8:
 				this.Produtos.Clear();
 				this.Produtos.Add(StringsFertil.Produto1);
 				this.Produtos.Add(StringsFertil.Produto2);
