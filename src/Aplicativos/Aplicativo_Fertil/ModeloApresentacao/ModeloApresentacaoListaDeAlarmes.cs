@@ -129,12 +129,12 @@ public class ModeloApresentacaoListaDeAlarmes : ModeloApresentacaoControladorFer
         }
     }
 
+    [PropertyChanged.DoNotCheckEquality]
     public string SortColumnName
     {
         get => sortColumnNameSelecionado;
         set
         {
-            if (string.Equals(sortColumnNameSelecionado, value, StringComparison.Ordinal)) return;
             sortColumnNameSelecionado = value;
             OnSortColumnNameChanged();
             OnPropertyChanged(nameof(SortColumnName));
