@@ -421,7 +421,7 @@ public class ModeloApresentacaoMapaShape : PresentationModelBase<ConfiguracaoPro
         await Bus.Send(new ConfigurarMapa(identidadeMapa, mapConfiguration)).NoSync();
 
         Debug.Assert(shapeMap.Columns.Count > 0, "Carregado shape sem colunas");
-        layersSensores = new IdentidadeMapaLayerImutavel[shapeMap.Columns.Count];
+        layersSensores = new IdentidadeMapaLayerImutavel[FindNumericColumns(shapeMap.Columns).Count];
 
         for (int i = 0; i < layersSensores.Length; i++)
         {
@@ -497,7 +497,7 @@ public class ModeloApresentacaoMapaShape : PresentationModelBase<ConfiguracaoPro
             }
         }
 
-        for (int column = 0; column < shapeMap.Columns.Count; column++)
+        for (int column = 0; column < numericColumns.Count; column++)
         {
             legendas.Add(new LegendaAscendingCustomStrategyFertil(
                 new Color(255, 0, 255, 0),
@@ -521,7 +521,7 @@ public class ModeloApresentacaoMapaShape : PresentationModelBase<ConfiguracaoPro
                 float currentValue = sensores[column][count++];
                 for (int i = 0; i < ranges.Length; i++)
                 {
-                    if (currentValue >= ranges[i].StartRange && currentValue < ranges[i].EndRange)
+                    if (currentValue >= ranges[i].StartRange && (currentValue < ranges[i].EndRange || i == ranges.Length - 1))
                     {
                         float areaHaCurrent = (float)polygon.Area() / 10000;
                         areasRanges[column][i] += areaHaCurrent;
@@ -734,7 +734,7 @@ public class ModeloApresentacaoMapaShape : PresentationModelBase<ConfiguracaoPro
             return;
         int numMaps = modeloApresentacaoConfiguracaoProduto.ShapeMaps.Columns.Count;
 
-        numMaps = Math.Min(modeloApresentacaoConfiguracaoProduto.ShapeMaps.Columns.Count, NumDivisoes);
+        numMaps = Math.Min(FindNumericColumns(modeloApresentacaoConfiguracaoProduto.ShapeMaps.Columns).Count, NumDivisoes);
 
         SelectMap((selected + 1) % numMaps);
     }
@@ -748,7 +748,7 @@ public class ModeloApresentacaoMapaShape : PresentationModelBase<ConfiguracaoPro
             return;
 
         int numMaps = modeloApresentacaoConfiguracaoProduto.ShapeMaps.Columns.Count;
-        numMaps = Math.Min(modeloApresentacaoConfiguracaoProduto.ShapeMaps.Columns.Count, NumDivisoes);
+        numMaps = Math.Min(FindNumericColumns(modeloApresentacaoConfiguracaoProduto.ShapeMaps.Columns).Count, NumDivisoes);
 
         SelectMap((selected - 1 + numMaps) % numMaps);
     }
@@ -764,7 +764,7 @@ public class ModeloApresentacaoMapaShape : PresentationModelBase<ConfiguracaoPro
         Debug.Assert(index >= 0 && index <= modeloApresentacaoConfiguracaoProduto.ShapeMaps.Columns.Count,
             "Maximo de 5 colunas por shape file");
 
-        string columnName = modeloApresentacaoConfiguracaoProduto.ShapeMaps.Columns[index].Name;
+        string columnName = FindNumericColumns(modeloApresentacaoConfiguracaoProduto.ShapeMaps.Columns)[index];
         if (columnName == null)
         {
             return "Undefined";

@@ -40,6 +40,9 @@ namespace Solribex.Mathematics.Model.GeoMapping
         public IReadOnlyList<Polygon2D> Polygons { get; } = polygons;
     }
 
+    /// <summary>Registro do shapefile sem geometria (shape nulo), só com os atributos.</summary>
+    public sealed class ShapeSemGeometria(AtributosShape atributos) : Shape(atributos);
+
     public sealed class ShapeMap(string name, ShapeType shapeType, IReadOnlyList<Shape> shapes, ColumnCollection columns, Rectangle2D corners)
     {
         public string Name { get; } = name;

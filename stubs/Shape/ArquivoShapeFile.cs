@@ -42,12 +42,9 @@ public static class ServicoArquivoShapeFile
         foreach (var feature in leitor)
         {
             var poligonos = PoligonosDe(feature.Geometry);
-            if (poligonos.Count == 0)
-            {
-                continue;
-            }
-            var atributos = feature.Attributes.GetNames().ToDictionary(nome => nome, nome => feature.Attributes[nome]);
-            shapes.Add(new PolygonShape(poligonos, new AtributosShape(atributos)));
+            var atributos = new AtributosShape(feature.Attributes.GetNames().ToDictionary(nome => nome, nome => feature.Attributes[nome]));
+            // Registro sem geometria (shape nulo): fica no mapa só com os atributos.
+            shapes.Add(poligonos.Count == 0 ? new ShapeSemGeometria(atributos) : new PolygonShape(poligonos, atributos));
         }
 
         var caixa = leitor.BoundingBox;

@@ -299,7 +299,7 @@ namespace Solribex.Maquina.Controladores.AplicativoFertil.ModeloApresentacao
 
 
 
-                    Int32 indiceColuna = configuracaoProduto.ColumnasMapaProduto.IndexOf(configuracaoProduto.ColumnaSelecionadaMapaProduto);
+                    Int32 indiceColuna = Array.IndexOf(new[] { configuracaoProduto.InformacaoShapePoligono.NomeColuna1, configuracaoProduto.InformacaoShapePoligono.NomeColuna2, configuracaoProduto.InformacaoShapePoligono.NomeColuna3, configuracaoProduto.InformacaoShapePoligono.NomeColuna4, configuracaoProduto.InformacaoShapePoligono.NomeColuna5 }, configuracaoProduto.ColumnaSelecionadaMapaProduto);
                     Single doseColuna;
                     switch (indiceColuna)
                     {
@@ -368,7 +368,7 @@ namespace Solribex.Maquina.Controladores.AplicativoFertil.ModeloApresentacao
 
                     for (Int32 i = 0; i < rangesDy.Length; i++)
                     {
-                        if (doseQueEstaNoPoligono >= rangesDy[i].StartRange && doseQueEstaNoPoligono < rangesDy[i].EndRange)
+                        if (doseQueEstaNoPoligono >= rangesDy[i].StartRange && (doseQueEstaNoPoligono < rangesDy[i].EndRange || i == rangesDy.Length - 1))
                         {
                             Single area = (Single)p.Area() / 10000f; //Area em hectares
                             AreasRanges[i] += area;
