@@ -189,24 +189,21 @@ public sealed class ArmazenamentoTerminal
     private Result<PaginaResultado<ApontamentoAlarme>, AvisosApontamentoAlarme> ObterAlarmes(ObterTodasApontamentosAlarmePorTrabalhoPorAplicacao mensagem)
     {
         lock (trava)
-        {
-            if (!TrabalhoExiste(mensagem.IdentidadeDispositivo, mensagem.IdentidadeTrabalhoPorAplicacao))
-                return AvisosApontamentoAlarme.TrabalhoNaoEncontrado;
-            var doTrabalho = alarmes.Where(a => Pertence(a.Identidade, a.IdentidadeSessao, mensagem.IdentidadeDispositivo, mensagem.IdentidadeTrabalhoPorAplicacao));
-            return PaginaResultado<ApontamentoAlarme>.Paginar(doTrabalho.ToArray(), mensagem.InicioPagina, mensagem.TamanhoPagina);
-        }
+            return TrabalhoExiste(mensagem.IdentidadeDispositivo, mensagem.IdentidadeTrabalhoPorAplicacao)
+                ? Paginar(alarmes, a => Pertence(a.Identidade, a.IdentidadeSessao, mensagem.IdentidadeDispositivo, mensagem.IdentidadeTrabalhoPorAplicacao), mensagem.InicioPagina, mensagem.TamanhoPagina)
+                : AvisosApontamentoAlarme.TrabalhoNaoEncontrado;
     }
 
     private Result<PaginaResultado<ApontamentoAlarmeResumido>, AvisosApontamentoAlarmeResumido> ObterAlarmesResumidos(ObterTodasApontamentosAlarmeResumidoPorTrabalhoPorAplicacao mensagem)
     {
         lock (trava)
-        {
-            if (!TrabalhoExiste(mensagem.IdentidadeDispositivo, mensagem.IdentidadeTrabalhoPorAplicacao))
-                return AvisosApontamentoAlarmeResumido.TrabalhoNaoEncontrado;
-            var doTrabalho = alarmesResumidos.Where(a => Pertence(a.Identidade, a.IdentidadeSessao, mensagem.IdentidadeDispositivo, mensagem.IdentidadeTrabalhoPorAplicacao));
-            return PaginaResultado<ApontamentoAlarmeResumido>.Paginar(doTrabalho.ToArray(), mensagem.InicioPagina, mensagem.TamanhoPagina);
-        }
+            return TrabalhoExiste(mensagem.IdentidadeDispositivo, mensagem.IdentidadeTrabalhoPorAplicacao)
+                ? Paginar(alarmesResumidos, a => Pertence(a.Identidade, a.IdentidadeSessao, mensagem.IdentidadeDispositivo, mensagem.IdentidadeTrabalhoPorAplicacao), mensagem.InicioPagina, mensagem.TamanhoPagina)
+                : AvisosApontamentoAlarmeResumido.TrabalhoNaoEncontrado;
     }
+
+    private static PaginaResultado<T> Paginar<T>(IEnumerable<T> itens, Func<T, bool> pertence, int inicio, int tamanho) =>
+        PaginaResultado<T>.Paginar(itens.Where(pertence).ToArray(), inicio, tamanho);
 
     private Result<PaginaResultado<TelemetriaContinuaGeometria>, int> ObterTelemetrias(ObterTodasTelemetriasContinuaGeometriaPorTrabalhoPorAplicacao mensagem)
     {

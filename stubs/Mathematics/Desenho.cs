@@ -1,6 +1,5 @@
 // Substituto do desenho da biblioteca Solribex.Mathematics: cores, pincéis, faixas de cor e legendas que o mapa 3D usa
 // para colorir os polígonos pelo seu valor.
-using System.Runtime.CompilerServices;
 using Solribex.Mathematics.Model.Drawing;
 
 namespace Solribex.Mathematics.Model.Drawing
@@ -25,10 +24,7 @@ namespace Solribex.Mathematics.Model.Drawing
         public byte Blue { get; }
 
         /// <summary>Cor opaca das três componentes, cada uma de 0 a 255.</summary>
-        public static Color FromArgb(int red, int green, int blue) => new(Componente(red), Componente(green), Componente(blue));
-
-        private static byte Componente(int valor, [CallerArgumentExpression(nameof(valor))] string nome = "") =>
-            valor is >= 0 and <= 255 ? (byte)valor : throw new ArgumentOutOfRangeException(nome, valor, "Componente de cor fora de 0..255");
+        public static Color FromArgb(int red, int green, int blue) => new((byte)red, (byte)green, (byte)blue);
     }
 
     public static class Colors
