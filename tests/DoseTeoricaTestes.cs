@@ -56,24 +56,49 @@ public class DoseTeoricaTestes
     }
 
     [Fact]
-    public async Task Cada_coluna_do_shape_tem_o_seu_maximo_minimo_e_total()
+    public async Task Cada_coluna_do_shape_tem_o_seu_maximo_minimo_media_e_total_e_importar_de_novo_nao_repete_colunas()
     {
         using var terminal = new TerminalDeTeste();
         using var shape = new ShapeDeTeste();
         var tela = await shape.AbrirConfiguracaoOperacao(terminal);
-        await ((SynchronizedCommand)tela.ComandoImportarMapaProduto).ExecuteAsync("1");
+        var importar = (SynchronizedCommand)tela.ComandoImportarMapaProduto;
+        await importar.ExecuteAsync("1");
+        Assert.Equal(176.67f, tela.Produto1.MediaProduto, 0.01f); // (100 + 250 + 180) / 3
 
         tela.Produto1.ColumnaSelecionadaMapaProduto = "K2O";
         Assert.Equal((90f, 40f), (tela.Produto1.MaximaProduto, tela.Produto1.MinimaProduto));
+        Assert.Equal(63.33f, tela.Produto1.MediaProduto, 0.01f);
         Assert.Equal(430f, tela.Produto1.TotalProduto, 0.1f); // 2 ha × 60 + 1 ha × 40 + 3 ha × 90
 
         tela.Produto1.ColumnaSelecionadaMapaProduto = "DOSE";
         Assert.Equal((250f, 100f), (tela.Produto1.MaximaProduto, tela.Produto1.MinimaProduto));
         Assert.Equal(990f, tela.Produto1.TotalProduto, 0.1f);
+
+        using var outro = new ShapeDeTeste([ShapeDeTeste.B with { Dose = 300 }]);
+        terminal.Resolver<OpenShapeFileDialog>().PastaSelecionada = outro.Pasta;
+        await importar.ExecuteAsync("1");
+        Assert.Equal(["DOSE", "K2O"], tela.Produto1.ColumnasMapaProduto);
+        Assert.Equal((300f, 300f, 300f), (tela.Produto1.MaximaProduto, tela.Produto1.MediaProduto, tela.Produto1.TotalProduto));
     }
 
     [Fact]
-    public async Task Pasta_sem_shape_ou_shape_sem_poligonos_mostram_a_mensagem_e_nao_mudam_o_produto()
+    public async Task Importar_um_shape_volta_a_dose_digitada_a_dose_carregada_do_trabalho()
+    {
+        using var terminal = new TerminalDeTeste();
+        using var shape = new ShapeDeTeste();
+        var metas = new TrabalhoPorAplicacao(new IdentidadeTrabalhoPorAplicacao(TerminalDeTeste.Trabalho, IdentidadeTipoAplicacao.Fertil));
+        metas.SubstituirMeta([new ValorMetaSensor(FabricaIdentidadeSensorFertil.DoseTeoricaP1, new MetaSensor { Media = 100 })]);
+        terminal.Armazenamento.DefinirTrabalhoPorAplicacao(TerminalDeTeste.Dispositivo, metas);
+        var tela = await shape.AbrirConfiguracaoOperacao(terminal);
+        Assert.Equal(100f, tela.Produto1.Dose);
+
+        tela.Produto1.Dose = 160;
+        await ((SynchronizedCommand)tela.ComandoImportarMapaProduto).ExecuteAsync("1");
+        Assert.Equal(100f, tela.Produto1.Dose);
+    }
+
+    [Fact]
+    public async Task Pasta_sem_shape_ou_shape_sem_poligonos_ou_sem_coluna_numerica_nao_mudam_o_produto()
     {
         using var terminal = new TerminalDeTeste();
         using var vazia = new ShapeDeTeste([]);
@@ -94,6 +119,14 @@ public class DoseTeoricaTestes
         Assert.Equal(StringsFertil.PopUpAtencaoDoseShapeNaoTemPoligonos, terminal.Mensagens.Exibidas[^1].Texto);
         Assert.False(tela.Produto1.TemShape);
         Assert.Null(tela.Produto1.ShapeMaps);
+
+        var talhao = new GeometryFactory().CreatePolygon([new(-47, -23), new(-47, -22.99), new(-46.99, -22.99), new(-47, -23)]);
+        Shapefile.WriteAllFeatures([new Feature(talhao, new AttributesTable { { "NOME", "A" } })], Path.Combine(vazia.Pasta, "a.shp"));
+        await importar.ExecuteAsync("1");
+        Assert.StartsWith("Selecione a Pasta", terminal.Mensagens.Exibidas[^1].Texto);
+        Assert.False(tela.Produto1.TemShape);
+        Assert.Null(tela.Produto1.ShapeMaps);
+        Assert.Empty(tela.Produto1.ColumnasMapaProduto);
     }
 
     [Fact]

@@ -48,15 +48,15 @@ public class LegendasTestes
     }
 
     [Fact]
-    public void Desvio_padrao_faz_faixas_de_um_desvio_em_torno_da_media_ate_quatro_desvios()
+    public void Desvio_padrao_faz_faixas_de_um_desvio_em_torno_da_media_ate_quatro_desvios_de_azul_a_vermelho()
     {
         // média 5, desvio padrão (populacional) 2
         var legenda = new StandardDeviation([2, 4, 4, 4, 5, 5, 7, 9]);
 
         Assert.Equal([(-3f, -1f), (-1f, 1f), (1f, 3f), (3f, 7f), (7f, 9f), (9f, 11f), (11f, 13f)], Quebras(legenda));
-        Assert.Equal([Color.FromArgb(0, 0, 255), Color.FromArgb(0, 42, 213), Color.FromArgb(0, 84, 171), Color.FromArgb(0, 126, 129),
-            Color.FromArgb(0, 168, 87), Color.FromArgb(0, 210, 45), Color.FromArgb(0, 252, 3)], Cores(legenda));
-        Assert.Equal(Color.FromArgb(0, 126, 129), legenda.GetColor(5));
-        Assert.Equal(Color.FromArgb(0, 168, 87), legenda.GetColor(9));
+        Assert.Equal([Color.FromArgb(0, 0, 255), Color.FromArgb(0, 85, 170), Color.FromArgb(0, 170, 85), Color.FromArgb(0, 255, 0),
+            Color.FromArgb(85, 170, 0), Color.FromArgb(170, 85, 0), Color.FromArgb(255, 0, 0)], Cores(legenda));
+        Assert.Equal(Color.FromArgb(0, 255, 0), legenda.GetColor(5));
+        Assert.Equal(Color.FromArgb(85, 170, 0), legenda.GetColor(9));
     }
 }

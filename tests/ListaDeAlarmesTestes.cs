@@ -123,7 +123,7 @@ public class ListaDeAlarmesTestes
     }
 
     [Fact]
-    public async Task Ordena_pela_coluna_escolhida()
+    public async Task Ordena_pela_coluna_escolhida_a_lista_geral_e_a_da_sessao_atual()
     {
         using var terminal = new TerminalDeTeste();
         terminal.Configurar(Posicional_1_Grupo_1_Pulverizador);
@@ -138,6 +138,10 @@ public class ListaDeAlarmesTestes
 
         lista.SortColumnName = nameof(AlarmData.Name);
         Assert.Equal([Tanque, Tanque, Tanque, Tanque, Tanque], lista.PaginacaoAlarmes.Select(a => a.Name));
+
+        lista.EscolhaGeral = StringsFertil.ApresentacaoRelatorioSessaoAtual;
+        lista.SortColumnName = nameof(AlarmData.Name);
+        Assert.Equal(["09", "11", "10", "08", "07"], Minutos(lista));
     }
 
     [Fact]

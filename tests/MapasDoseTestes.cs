@@ -1,3 +1,4 @@
+using System.Collections.Specialized;
 using Solribex.Mapa;
 using Solribex.Mathematics.Model.Drawing;
 using Solribex.Presentation.View;
@@ -53,11 +54,16 @@ public class MapasDoseTestes
 
         var navegar = ((SynchronizedCommand)tela.ComandoNavegarMapa).ExecuteAsync("1");
         var mapa = await terminal.EsperarTela<ModeloApresentacaoMapaDoseTeorica>();
+        var contexto = (ContextoDeTela)terminal.Resolver<SynchronizationContext>();
+        var mudancasForaDaTela = 0;
+        foreach (var lista in new INotifyCollectionChanged[] { mapa.AreasRanges, mapa.Porcentagens, mapa.Items })
+            lista.CollectionChanged += (_, _) => mudancasForaDaTela += contexto.Corrente ? 0 : 1;
         var controle = new ControleMapa3D();
         mapa.Mapa3DInterface = controle;
         var registrado = await TerminalDeTeste.Esperar(() => terminal.Resolver<ServicoMapa3D>().Mapas.SingleOrDefault());
         await TerminalDeTeste.Esperar(() => registrado.Camera.VistaAerea);
 
+        Assert.Equal(0, mudancasForaDaTela); // as listas da legenda só mudam no contexto da tela
         Assert.Equal([60f, 40f, 90f], registrado.LayersImutaveis.Single().Poligonos.Select(p => p.Valor));
         AssertLegenda(mapa.Items, 40, 10, [ShapeDeTeste.B, null, ShapeDeTeste.A, null, ShapeDeTeste.C]);
         Assert.Equal(mapa.Items.Select(i => i.Value), mapa.AreasRanges);
@@ -81,6 +87,41 @@ public class MapasDoseTestes
         await ((SynchronizedCommand)mapa.ComandoVoltar).ExecuteAsync();
         await navegar;
         Assert.Empty(terminal.Resolver<ServicoMapa3D>().Mapas);
+    }
+
+    [Fact]
+    public async Task Um_controle_novo_refaz_os_mapas_sem_repetir_talhoes_nem_faixas()
+    {
+        using var terminal = new TerminalDeTeste();
+        using var shape = new ShapeDeTeste();
+        var tela = await ImportarNoProduto1(terminal, shape);
+        var navegar = (SynchronizedCommand)tela.ComandoNavegarMapa;
+        var servico = terminal.Resolver<ServicoMapa3D>();
+
+        var navegando = navegar.ExecuteAsync("1");
+        var mapaShape = await terminal.EsperarTela<ModeloApresentacaoMapaShape>();
+        var primeiro = new ControleMapa3D();
+        mapaShape.Mapa3DInterface = primeiro;
+        await TerminalDeTeste.Esperar(() => mapaShape.Items.Count == 5 && !mapaShape.BordeTravarShown);
+        primeiro.Clicar(ShapeDeTeste.C.Centro);
+        await ((SynchronizedCommand)mapaShape.ComandoProximo).ExecuteAsync();
+        await TerminalDeTeste.Esperar(() => mapaShape.DoseTeorica == "K2O: 90 kg/ha");
+        mapaShape.Mapa3DInterface = new ControleMapa3D(); // a vista foi recriada
+        await TerminalDeTeste.Esperar(() => mapaShape.DoseTeorica == "DOSE: 180 kg/ha");
+        AssertLegenda(mapaShape.Items, 100, 30, [ShapeDeTeste.A, null, ShapeDeTeste.C, null, ShapeDeTeste.B]);
+
+        await ((SynchronizedCommand)mapaShape.ComandoVoltar).ExecuteAsync();
+        await navegando;
+        await ((SynchronizedCommand)tela.ComandoSalvar).ExecuteAsync();
+        _ = navegar.ExecuteAsync("1");
+        var mapaDose = await terminal.EsperarTela<ModeloApresentacaoMapaDoseTeorica>();
+        foreach (var controle in new[] { new ControleMapa3D(), new ControleMapa3D() })
+        {
+            mapaDose.Mapa3DInterface = controle;
+            await TerminalDeTeste.Esperar(() => servico.Mapas.Any(m => m.Controle == controle && m.Camera.VistaAerea) && !mapaDose.BordeTravarShown);
+        }
+        AssertLegenda(mapaDose.Items, 100, 30, [ShapeDeTeste.A, null, ShapeDeTeste.C, null, ShapeDeTeste.B]);
+        Assert.Equal(mapaDose.Items.Select(i => i.Value), mapaDose.AreasRanges);
     }
 
     [Fact]

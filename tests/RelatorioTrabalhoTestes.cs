@@ -53,12 +53,12 @@ public class RelatorioTrabalhoTestes
 
         var geral = relatorio.Indicadores;
         Assert.Equal((150f, 110f, 45f, 45f), (geral.TotalAplicadoP1, geral.TempoTrabalhado, geral.TempoTranslado, geral.TempoImprodutivo));
-        Assert.Equal((3f, 3f, 300f), (geral.RendimentoTrabalhado, geral.AreaTrabalhada, geral.NivelTanqueP1));
+        Assert.Equal((3f, 6f, 300f), (geral.RendimentoTrabalhado, geral.AreaTrabalhada, geral.NivelTanqueP1));
         Assert.Equal(("55.0%", "22.5%", "22.5%"), Porcentagens(relatorio));
     }
 
     [Fact]
-    public async Task Geral_faz_a_media_dos_rendimentos_e_da_area_so_das_sessoes_que_os_tem_e_sem_tempos_as_porcentagens_ficam_zero()
+    public async Task Geral_faz_a_media_dos_rendimentos_so_das_sessoes_que_os_tem_soma_a_area_e_sem_tempos_as_porcentagens_ficam_zero()
     {
         using var terminal = new TerminalDeTeste();
         var relatorio = await AbrirRelatorio(terminal,
@@ -72,7 +72,7 @@ public class RelatorioTrabalhoTestes
 
         var geral = relatorio.Indicadores;
         Assert.Equal((3f, 6f, 0f, 0f), (geral.RendimentoTrabalhado, geral.RendimentoOperacional, geral.RendimentoGerencial, geral.RendimentoGlobal));
-        Assert.Equal((6f, 15f), (geral.AreaTrabalhada, geral.TotalAplicadoP2));
+        Assert.Equal((12f, 15f), (geral.AreaTrabalhada, geral.TotalAplicadoP2));
         Assert.Equal(("0.0%", "0.0%", "0.0%"), Porcentagens(relatorio));
     }
 

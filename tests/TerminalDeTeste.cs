@@ -1,5 +1,6 @@
 using Autofac;
 using Solribex.Dominio.Mensagens.ModuloCapacidade.Dados;
+using Solribex.Infraestrutura.Dependency;
 using Solribex.Maquina.Apresentacao.Terminal;
 using Solribex.Maquina.Cadastro.Armazenamento;
 using Solribex.Maquina.Cadastro.ModeloAplicacao.DominioControlador.Controladores;
@@ -20,7 +21,7 @@ public sealed class TerminalDeTeste : IDisposable
     public static readonly IdentidadeDispositivo Dispositivo = new(1);
     public static readonly IdentidadeTrabalho Trabalho = new(7);
 
-    public IContainer Container { get; } = Terminal.Montar(new FertilAplicativoModeloApresentacaoContainerRegistration());
+    public IContainer Container { get; } = Terminal.Montar(new FertilAplicativoModeloApresentacaoContainerRegistration(), new ContextoDeTelaRegistration());
 
     public T Resolver<T>() where T : notnull => Container.Resolve<T>();
 
@@ -59,4 +60,29 @@ public sealed class TerminalDeTeste : IDisposable
     public static Task Esperar(Func<bool> condicao) => Esperar(() => condicao() ? "ok" : null);
 
     public void Dispose() => Container.Dispose();
+
+    private sealed class ContextoDeTelaRegistration() : ImmutableContainerBuilder([CreateSingleton<ContextoDeTela>().WithAbstractions()]);
+}
+
+/// <summary>O contexto da tela do terminal: roda o que lhe mandam sendo o contexto corrente, para que se veja o que a
+/// tela muda fora dele.</summary>
+public sealed class ContextoDeTela : SynchronizationContext
+{
+    public bool Corrente => Current == this;
+
+    public override void Post(SendOrPostCallback d, object? state) => base.Post(_ => Send(d, state), null);
+
+    public override void Send(SendOrPostCallback d, object? state)
+    {
+        var anterior = Current;
+        SetSynchronizationContext(this);
+        try
+        {
+            d(state);
+        }
+        finally
+        {
+            SetSynchronizationContext(anterior);
+        }
+    }
 }

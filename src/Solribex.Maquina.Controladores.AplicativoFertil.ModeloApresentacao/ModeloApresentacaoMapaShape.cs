@@ -438,6 +438,13 @@ public class ModeloApresentacaoMapaShape : PresentationModelBase<ConfiguracaoPro
         // preencher os polygonos
         List<string> numericColumns = FindNumericColumns(shapeMap.Columns);
         PolygonShape shapeFile = shapeMap.Shapes.OfType<PolygonShape>().First();
+        sensores.Clear();
+        legendas.Clear();
+        areasRanges.Clear();
+        porcentagens.Clear();
+        items.Clear();
+        polygons.Clear();
+        treeNode2D = new TreeNode2D<PolygonKdTreeElement>(maxInterval: 24);
 
         List<float> minVals = new List<float>();
         List<float> maxVals = new List<float>();
@@ -798,7 +805,7 @@ public class ModeloApresentacaoMapaShape : PresentationModelBase<ConfiguracaoPro
             AvisosMapa avisoAlterarVisibilidade = await Bus.Send
             (
                 new AlterarVisibilidadeLayerImutavel(layersSensores[selected], false)
-            ).NoSync();
+            ).WithSync();
         }
 
         if (layersSensores[mapIndex] != null)
@@ -806,11 +813,11 @@ public class ModeloApresentacaoMapaShape : PresentationModelBase<ConfiguracaoPro
             AvisosMapa avisoAlterarVisibilidadeShown = await Bus.Send
             (
                 new AlterarVisibilidadeLayerImutavel(layersSensores[mapIndex], true)
-            ).NoSync();
+            ).WithSync();
         }
 
 
-        await Bus.Send(new RedesenharMapa(identidadeMapa)).NoSync();
+        await Bus.Send(new RedesenharMapa(identidadeMapa)).WithSync();
 
         Items.Clear();
         if (items[mapIndex] != null)
@@ -843,7 +850,7 @@ public class ModeloApresentacaoMapaShape : PresentationModelBase<ConfiguracaoPro
                 ImageType.PIN,
                 pinsPosition,
                 scaleFactor: 0.6f)
-        ).NoSync();
+        ).WithSync();
 
         // Se nÃ£o houver shape map
         if (treeNode2D == null)

@@ -14,7 +14,7 @@ namespace Solribex.Maquina.Controladores.AplicativoFertil.ModeloApresentacao.Leg
 
             int n = localValues.Count;
 
-            int totalDiv = 13; // Total de divisões no degradê
+            int totalDiv = 7; // Total de divisões no degradê
 
             // Cria o degradê
             List<Color> gradient = new List<Color>(totalDiv);

@@ -400,6 +400,6 @@ public partial class ModeloApresentacaoRelatorioTrabalho
             indicadoresGeral.RendimentoGlobal = rendimentoGlobal / quantidadeDeRendimentoGlobalValido;
 
         if (areaTrabalhada > 0f && quantidadeAreaTrabalhadaValido > 0)
-            indicadoresGeral.AreaTrabalhada = areaTrabalhada / quantidadeAreaTrabalhadaValido;
+            indicadoresGeral.AreaTrabalhada = areaTrabalhada;
     }
 }

@@ -364,6 +364,9 @@ public class ModeloApresentacaoListaDeAlarmes : ModeloApresentacaoControladorFer
         listTodasAlarmes = sortAscending
             ? listTodasAlarmes.OrderBy(item => item.GetType().GetProperty(SortColumnName)!.GetValue(item, null)).ToList()
             : listTodasAlarmes.OrderByDescending(item => item.GetType().GetProperty(SortColumnName)!.GetValue(item, null)).ToList();
+        listaTodosAlarmesAtual = sortAscending
+            ? listaTodosAlarmesAtual.OrderBy(item => item.GetType().GetProperty(SortColumnName)!.GetValue(item, null)).ToList()
+            : listaTodosAlarmesAtual.OrderByDescending(item => item.GetType().GetProperty(SortColumnName)!.GetValue(item, null)).ToList();
 
         if (EscolhaGeral == StringsFertil.ApresentacaoRelatorioGeral)
             LoadPagedItems();

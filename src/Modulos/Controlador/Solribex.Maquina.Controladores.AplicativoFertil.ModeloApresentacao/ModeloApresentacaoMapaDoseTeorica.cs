@@ -113,8 +113,8 @@ namespace Solribex.Maquina.Controladores.AplicativoFertil.ModeloApresentacao
                         {
 
                             if (identidadeMapa != null) await Bus.Send(new AlterarVisibilidadeGrid(identidadeMapa, true, false)).NoSync();
-                            ConfigurarCamara();
-                            ImportarMapa();
+                            await ConfigurarCamara().NoSync();
+                            await ImportarMapa().NoSync();
                         }
                         await ContextSwitcher.SwitchTo(SynchronizationContext);
                         BordeTravarShown = false;
@@ -280,6 +280,10 @@ namespace Solribex.Maquina.Controladores.AplicativoFertil.ModeloApresentacao
                     minX = polygon0.PolyLine2D.Points.Min(p => p.X);
                     maxX = polygon0.PolyLine2D.Points.Max(p => p.X);
                 }
+                polygons.Clear();
+                doses.Clear();
+                items.Clear();
+                treeNode2D = new TreeNode2D<PolygonKdTreeElement>(24);
                 foreach (ShapePoligono cp in configuracaoProduto.InformacaoShapePoligono.Poligonos)
                 {
                     var polygonInUtm = cp.Poligono.ToUtm(utmRef).ToMetrePolygon();
@@ -348,6 +352,7 @@ namespace Solribex.Maquina.Controladores.AplicativoFertil.ModeloApresentacao
                 Single doseMin = doses.Min();
                 Single doseMax = doses.Max();
 
+                await ContextSwitcher.SwitchTo(SynchronizationContext);
                 // Cria os intervalos de areas
                 AreasRanges.Clear();
                 for (Int32 i = 0; i < NumDivisoes; i++)
@@ -364,7 +369,7 @@ namespace Solribex.Maquina.Controladores.AplicativoFertil.ModeloApresentacao
                 {
                     Single doseQueEstaNoPoligono = doses[contaRanges++];
 
-                    await Bus.Send(new CadastrarPoligonoImutavel(identidadeMapaLayerImutavel, p, doseQueEstaNoPoligono)).NoSync();
+                    await Bus.Send(new CadastrarPoligonoImutavel(identidadeMapaLayerImutavel, p, doseQueEstaNoPoligono)).WithSync();
 
                     for (Int32 i = 0; i < rangesDy.Length; i++)
                     {
@@ -413,7 +418,6 @@ namespace Solribex.Maquina.Controladores.AplicativoFertil.ModeloApresentacao
                     items.Add(item);
                 }
 
-                await ContextSwitcher.SwitchTo(SynchronizationContext);
                 Items.Clear();
                 if (items != null)
                 {

@@ -184,12 +184,18 @@ public partial class ConfiguracaoProdutoDoses : INotifyPropertyChanged
 			zona = new UtmZoneRelative(in position);
 		}
 		TemShape = true;
+		ColumnasMapaProduto.Clear();
 		foreach (Column column in ShapeMaps.Columns)
 		{
 			if (column.DataType != null && NumericType.Contains(column.DataType) && column.Name != null)
 			{
 				ColumnasMapaProduto.Add(column.Name);
 			}
+		}
+		if (ColumnasMapaProduto.Count == 0)
+		{
+			ShapeMaps = null;
+			return;
 		}
 		maximos = new float[ColumnasMapaProduto.Count];
 		minimos = new float[ColumnasMapaProduto.Count];
@@ -224,6 +230,7 @@ public partial class ConfiguracaoProdutoDoses : INotifyPropertyChanged
 					float num5 = num3 / 10000f;
 					float num6 = num5 * num2;
 					totais[j] += num6;
+					medias[j] += num2 / list.Count;
 				}
 				if (num2 > maximos[j])
 				{
@@ -238,6 +245,7 @@ public partial class ConfiguracaoProdutoDoses : INotifyPropertyChanged
 		MaximaProduto = maximos[0];
 		MinimaProduto = minimos[0];
 		TotalProduto = totais[0];
+		MediaProduto = medias[0];
 		ColumnaSelecionadaMapaProduto = ColumnasMapaProduto[0];
 		NomeShape = ShapeMaps.Name;
 	}

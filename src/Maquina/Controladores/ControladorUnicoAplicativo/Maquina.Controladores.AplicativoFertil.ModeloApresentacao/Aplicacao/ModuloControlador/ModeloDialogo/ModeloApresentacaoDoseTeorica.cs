@@ -332,6 +332,10 @@ public class ModeloApresentacaoDoseTeorica : ModeloApresentacaoControladorFertil
             Produto3.MaximaProduto = metasFertil.DoseTeoricaP3.IsNull() ? 0.0f : metasFertil.DoseTeoricaP3.Maximo != 0 ? metasFertil.DoseTeoricaP3.Maximo : 0.0f;
             Produto3.MinimaProduto = metasFertil.DoseTeoricaP3.IsNull() ? 0.0f : metasFertil.DoseTeoricaP3.Minimo;
             Produto3.TotalProduto = metasFertilIndicador.TotalAplicadoP3.IsNull() ? 0.0f : metasFertilIndicador.TotalAplicadoP3.Maximo;
+
+            Produto1.DoseAnterior = Produto1.Dose;
+            Produto2.DoseAnterior = Produto2.Dose;
+            Produto3.DoseAnterior = Produto3.Dose;
         }, null);
 
         if (!trabalhoPorAplicacao.InformacaoPlanejamento.Data.Any())
