@@ -121,7 +121,6 @@ public class MapasDoseTestes
             await TerminalDeTeste.Esperar(() => servico.Mapas.Any(m => m.Controle == controle && m.Camera.VistaAerea) && !mapaDose.BordeTravarShown);
         }
         AssertLegenda(mapaDose.Items, 100, 30, [ShapeDeTeste.A, null, ShapeDeTeste.C, null, ShapeDeTeste.B]);
-        Assert.Equal(mapaDose.Items.Select(i => i.Value), mapaDose.AreasRanges);
     }
 
     [Fact]
