@@ -1,0 +1,49 @@
+namespace Solribex.Maquina.Controladores.AplicativoFertil.ModeloApresentacao.Navegacao;
+
+using System.Threading;
+using System.Windows.Input;
+using Maquina.Cadastro.ServicoAplicacao.DominioCapacidade.ModuloFertilizacao.ConfiguracaoAplicativos;
+using Maquina.Controladores.AplicativoFertil.ModeloApresentacao.Base;
+using Maquina.Controladores.AplicativoFertil.ModeloApresentacao.Cadastro;
+using Maquina.Controladores.ControladorFertil.ModeloApresentacao.Controladores;
+using Maquina.Controladores.ControladorNavegacao.ModeloApresentacao.Cadastro;
+using Maquina.Controladores.ControladorNavegacao.ModeloApresentacao.Controladores;
+using Mathematics.Model.Dimensions.Time;
+using Presentation.View;
+
+public class ModeloApresentacaoConfiguracaoHidraulico1PGuia : ModeloConfiguracaoFertilizacao<ControladorFertilProduto1Hidraulico, ModeloControladorNavegacao>,
+    ComandosFertilizacaoBasica
+{
+    public ModeloApresentacaoConfiguracaoHidraulico1PGuia(Framework.Aplicacao.Messaging.Bus bus, MessageDialog messageDialog, SynchronizationContext synchronizatonContext, NavigationController navigationController, ModeloAplicacaoFertilizacaoBasica fertilizacaoBasica, ModeloAplicativoFertilizacao modeloAplicativo, ControladorFertilProduto1Hidraulico controladorSolido, ControladorVeiculoGuia controladorVeiculoGuia) :
+        base(bus, messageDialog, synchronizatonContext, navigationController, ServicoConfiguracaoAplicativoFertilizacao.ConfiguracaoAplicativo(IdentidadeConfiguracaoAplicativoFertilizacao.INSTANCIA2_GUIA), modeloAplicativo, controladorSolido, controladorVeiculoGuia)
+    {
+        ComandoDose = new SynchronizedCommand(() => fertilizacaoBasica.TaskDose(ModeloControlador));
+        ComandoAlarme = new SynchronizedCommand(() => fertilizacaoBasica.TaskAlarme(ModeloControlador.Identidade));
+        ComandoAbastecerTanque = new SynchronizedCommand(() => fertilizacaoBasica.TaskTanque(ModeloControlador));
+        ComandoCalibracao = new SynchronizedCommand(() => fertilizacaoBasica.TaskCalibracao(ModeloControlador, ModeloControlador.Sensores.DoseTeoricaP1 ?? 0));
+        ComandoSimulacao = new SynchronizedCommand(() => fertilizacaoBasica.TaskSimulacao(ModeloControlador));
+        ComandoInformacaoGps = new SynchronizedCommand(fertilizacaoBasica.TaskInformacaoGps);
+        controladorVeiculoGuia.ComandoAlterarStatusControlador = base.ComandoAlterarStatus;
+        controladorVeiculoGuia.ComandoAlterarContorno = base.ComandoAlterarContorno;
+        if (controladorVeiculoGuia.ControlLinhas != null)
+            controladorVeiculoGuia.ControlLinhas.ComandoAlterarLinha = base.ComandoAlterarLinha;
+        controladorSolido.Configuracao.TelemetriaContinua = new Second(2);
+        controladorSolido.Configuracao.ShowImplemento = true;
+        controladorVeiculoGuia.Configuracao.TelemetriaContinua = Second.Zero;
+        controladorVeiculoGuia.Configuracao.TelemetriaResumida = false;
+        controladorVeiculoGuia.Configuracao.ShowImplemento = false;
+        controladorVeiculoGuia.Configuracao.ShowArestaPoligono = false;
+    }
+    public ICommand ComandoDose { get; }
+    public ICommand ComandoAlarme { get; }
+    public ICommand ComandoAbastecerTanque { get; }
+    public ICommand ComandoCalibracao { get; }
+    public ICommand ComandoSimulacao { get; }
+    public ICommand ComandoInformacaoGps { get; }
+    ICommand ComandosFertilizacaoBasica.ComandoAlterarStatusSecao => base.ComandoAlterarStatusSecao;
+    ICommand ComandosFertilizacaoBasica.ComandoAlterarStatus => base.ComandoAlterarStatus;
+    ICommand ? ComandosFertilizacaoBasica.ComandoAlterarCorte => base.ComandoAlterarCorte;
+    ICommand ? ComandosFertilizacaoBasica.ComandoAlterarCorteSecao => base.ComandoAlterarCorteSecao;
+    ICommand ComandosFertilizacaoBasica.ComandoVoltar => base.ComandoVoltar;
+
+}
