@@ -85,19 +85,18 @@ public partial class ConfiguracaoProdutoDoses : INotifyPropertyChanged
 			return Task.CompletedTask;
 		}
 		this.zona = zona;
-		List<Polygon2D> list = InformacaoShapePoligono.Poligonos.Select(delegate(ShapePoligono p)
+		List<Polygon2D> list = InformacaoShapePoligono.Poligonos.Select(p =>
 		{
 			GeoPolygon2D poligono = p.Poligono;
 			return UtmConversions.ToUtm(in poligono, zona).ToMetrePolygon();
 		}).ToList();
 		MaximaProduto = InformacaoShapePoligono.Poligonos[0].Coluna1;
 		MinimaProduto = InformacaoShapePoligono.Poligonos[0].Coluna1;
-		float num = 0f;
-		double num2 = 0.0;
-		float num3 = 0f;
-		double num4 = 0.0;
-		double num5 = 0.0;
-		int num6 = 0;
+		float somaDoses = 0f;
+		double hectares = 0.0;
+		float area = 0f;
+		double total = 0.0;
+		int indice = 0;
 		foreach (ShapePoligono item in InformacaoShapePoligono.Poligonos)
 		{
 			if (MaximaProduto < item.Coluna1)
@@ -108,18 +107,17 @@ public partial class ConfiguracaoProdutoDoses : INotifyPropertyChanged
 			{
 				MinimaProduto = item.Coluna1;
 			}
-			num3 = list[num6].Area().DoubleToFloat();
-			if (item.Coluna1 > 0f && num3 > 0f)
+			area = list[indice].Area().DoubleToFloat();
+			if (item.Coluna1 > 0f && area > 0f)
 			{
-				num += item.Coluna1;
-				num2 = num3 / 10000f;
-				num4 = num2 * (double)item.Coluna1;
-				num5 += num4;
+				somaDoses += item.Coluna1;
+				hectares = area / 10000f;
+				total += hectares * item.Coluna1;
 			}
-			num6++;
+			indice++;
 		}
-		MediaProduto = num / (float)InformacaoShapePoligono.Poligonos.Count;
-		TotalProduto = num5.DoubleToFloat();
+		MediaProduto = somaDoses / InformacaoShapePoligono.Poligonos.Count;
+		TotalProduto = total.DoubleToFloat();
 		return Task.CompletedTask;
 	}
 
@@ -141,8 +139,7 @@ public partial class ConfiguracaoProdutoDoses : INotifyPropertyChanged
 		{
 			return Task.CompletedTask;
 		}
-		string tipo = (ColumnaSelecionadaMapaProduto.IsNull() ? string.Empty : ColumnaSelecionadaMapaProduto.Clone().ToString());
-		InformacaoShapePoligono = ShapeMaps.ToInformacaoShapePoligono(tipo, null, null, null, null);
+		InformacaoShapePoligono = ShapeMaps.ToInformacaoShapePoligono(ColumnaSelecionadaMapaProduto, null, null, null, null);
 		return Task.CompletedTask;
 	}
 
@@ -175,12 +172,11 @@ public partial class ConfiguracaoProdutoDoses : INotifyPropertyChanged
 			return;
 		}
 		List<PolygonShape> list = ShapeMaps.Shapes.OfType<PolygonShape>().ToList();
-		int num;
 		if (zona.IsNull())
 		{
 			Polygon2D primeiro = list[0].Polygons[0];
-			GeoPolygon2D aux = Solribex.Mathematics.Model.Geographic.GeoPolygon2D.FromDegreePolygon(in primeiro);
-			Position2D position = aux[0];
+			GeoPolygon2D primeiroGeo = Solribex.Mathematics.Model.Geographic.GeoPolygon2D.FromDegreePolygon(in primeiro);
+			Position2D position = primeiroGeo[0];
 			zona = new UtmZoneRelative(in position);
 		}
 		TemShape = true;
@@ -205,40 +201,34 @@ public partial class ConfiguracaoProdutoDoses : INotifyPropertyChanged
 		{
 			minimos[i] = float.MaxValue;
 		}
-		num = 0;
 		foreach (PolygonShape p in list)
 		{
-			num++;
-			float num2 = 0f;
+			float valor = 0f;
 			if (p.IsNull())
 			{
 				continue;
 			}
-			float num3 = 0f;
+			float area = 0f;
 			foreach (Polygon2D polygon in p.Polygons)
 			{
-				Polygon2D p2 = polygon;
-				float num4 = num3;
-				GeoPolygon2D aux2 = Solribex.Mathematics.Model.Geographic.GeoPolygon2D.FromDegreePolygon(in p2);
-				num3 = num4 + UtmConversions.ToUtm(in aux2, zona).Area().Value.DoubleToFloat();
+				GeoPolygon2D poligonoGeo = Solribex.Mathematics.Model.Geographic.GeoPolygon2D.FromDegreePolygon(in polygon);
+				area += UtmConversions.ToUtm(in poligonoGeo, zona).Area().Value.DoubleToFloat();
 			}
 			for (int j = 0; j < ColumnasMapaProduto.Count; j++)
 			{
-				num2 = p.Attributes[ColumnasMapaProduto[j]].DoubleToFloat();
-				if (num2 > 0f && num3 > 0f)
+				valor = p.Attributes[ColumnasMapaProduto[j]].DoubleToFloat();
+				if (valor > 0f && area > 0f)
 				{
-					float num5 = num3 / 10000f;
-					float num6 = num5 * num2;
-					totais[j] += num6;
-					medias[j] += num2 / list.Count;
+					totais[j] += area / 10000f * valor;
+					medias[j] += valor / list.Count;
 				}
-				if (num2 > maximos[j])
+				if (valor > maximos[j])
 				{
-					maximos[j] = num2;
+					maximos[j] = valor;
 				}
-				if (num2 < minimos[j])
+				if (valor < minimos[j])
 				{
-					minimos[j] = num2;
+					minimos[j] = valor;
 				}
 			}
 		}
