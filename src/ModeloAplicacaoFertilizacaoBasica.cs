@@ -79,13 +79,13 @@ public class ModeloAplicacaoFertilizacaoBasica(
             _ => 1
         };
         
-        var addP1 = modeloControlador.ParametrosEditaveis.NomeProdutoP1 ?? StringsFertil.Produto1;
-        var addP2 = modeloControlador.ParametrosEditaveis.NomeProdutoP2 ?? StringsFertil.Produto2;
-        var addP3 = modeloControlador.ParametrosEditaveis.NomeProdutoP3 ?? StringsFertil.Produto3;
+        var nomeProdutoP1 = modeloControlador.ParametrosEditaveis.NomeProdutoP1 ?? StringsFertil.Produto1;
+        var nomeProdutoP2 = modeloControlador.ParametrosEditaveis.NomeProdutoP2 ?? StringsFertil.Produto2;
+        var nomeProdutoP3 = modeloControlador.ParametrosEditaveis.NomeProdutoP3 ?? StringsFertil.Produto3;
         
-        var addTanqueP1 = modeloControlador.ParametrosEditaveis.TanqueP1 ?? 1000;
-        var addTanqueP2 = modeloControlador.ParametrosEditaveis.TanqueP2 ?? 1000;
-        var addTanqueP3 = modeloControlador.ParametrosEditaveis.TanqueP3 ?? 1000;
+        var tanqueP1 = modeloControlador.ParametrosEditaveis.TanqueP1 ?? 1000;
+        var tanqueP2 = modeloControlador.ParametrosEditaveis.TanqueP2 ?? 1000;
+        var tanqueP3 = modeloControlador.ParametrosEditaveis.TanqueP3 ?? 1000;
         
         var alertaTanqueP1 = modeloControlador.ParametrosEditaveis.PorcentagemNivelTanqueP1 ?? 10;
         var alertaTanqueP2 = modeloControlador.ParametrosEditaveis.PorcentagemNivelTanqueP2 ?? 10;
@@ -94,7 +94,7 @@ public class ModeloAplicacaoFertilizacaoBasica(
         var nivelTanqueP2 = modeloControlador.Indicadores.NivelTanqueP2 ?? 0;
         var nivelTanqueP3 = modeloControlador.Indicadores.NivelTanqueP3 ?? 0;
         var entrada = new EntradaAbastecerTanque(
-            quantidadeProduto, addP1, addP2, addP3, addTanqueP1, addTanqueP2, addTanqueP3, alertaTanqueP1,
+            quantidadeProduto, nomeProdutoP1, nomeProdutoP2, nomeProdutoP3, tanqueP1, tanqueP2, tanqueP3, alertaTanqueP1,
             alertaTanqueP2, alertaTanqueP3, nivelTanqueP1, nivelTanqueP2, nivelTanqueP3);
         
         var saida = await navigationController.PushAsync(abastecerTanque.Create(), entrada).WithSync();

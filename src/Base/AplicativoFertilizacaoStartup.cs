@@ -1,7 +1,6 @@
 using Solribex.Maquina.Apresentacao.ModeloApresentacao.GerenciarAplicativo.Aplicativos;
 using Solribex.Maquina.Apresentacao.ModeloApresentacao.GerenciarControladores;
 using Solribex.Maquina.Apresentacao.ModeloApresentacao.GerenciarEletronica;
-using Solribex.Maquina.Cadastro.ModeloAplicacao;
 using Solribex.Maquina.Cadastro.ServicoAplicacao.DominioCapacidade.ModuloFertilizacao.ConfiguracaoAplicativos;
 using Solribex.Maquina.Cadastro.ServicoAplicacao.DominioControlador.ModuloBase.TiposAplicacao;
 using Solribex.Maquina.Cadastro.ServicoAplicacao.DominioControlador.ModuloFertil.TiposControlador;
@@ -145,7 +144,7 @@ public sealed class AplicativoFertilizacaoStartup : AplicativoFertilizacao, IDis
 
     public void Dispose()
     {
-        ((ModeloAplicacaoBase)modeloAplicativoFertilizacao).Dispose();
+        modeloAplicativoFertilizacao.Dispose();
     }
 
     public override async Task ConfiguracaoOperacao()
@@ -232,21 +231,20 @@ public sealed class AplicativoFertilizacaoStartup : AplicativoFertilizacao, IDis
             .Valor;
 
         ItemNavegarCarrossel[]? itens = null;
-        IdentidadeTipoControladorFertil g;
-        switch (g = fertilId)
+        switch (fertilId)
         {
-            case var s when s == IdentidadeTipoControladorFertil.Posicional_1_Grupo_1_Pulverizador:
-            case var t when t == IdentidadeTipoControladorFertil.Posicional_2_Grupo_1_Pulverizador:
-            case var u when u == IdentidadeTipoControladorFertil.Posicional_3_Grupo_1_Pulverizador:
-            case var w when w == IdentidadeTipoControladorFertil.Posicional_1_Grupo_30_Secao_Zalrevia:
+            case IdentidadeTipoControladorFertil.Posicional_1_Grupo_1_Pulverizador:
+            case IdentidadeTipoControladorFertil.Posicional_2_Grupo_1_Pulverizador:
+            case IdentidadeTipoControladorFertil.Posicional_3_Grupo_1_Pulverizador:
+            case IdentidadeTipoControladorFertil.Posicional_1_Grupo_30_Secao_Zalrevia:
                 itens = [new(StringsFertil.MotorPosicional, async () => { await navigationController.PushAsync(configuracaoMotorPosicional.Create(), fertilId).WithSync(); },
                     "avares://Solribex.Maquina.Apresentacao.Avalonia/Assets/motorHidraulico.png",
                     "avares://Solribex.Maquina.Apresentacao.Avalonia/Assets/motorHidraulicoPressed.png"),];
                 break;
-            case var s when s == IdentidadeTipoControladorFertil.Hidraulico_1_Grupo_1_Pulverizador:
-            case var t when t == IdentidadeTipoControladorFertil.Hidraulico_1_Grupo_2_Pulverizadores:
-            case var u when u == IdentidadeTipoControladorFertil.Hidraulico_1_Grupo_3_Pulverizadores:
-            case var w when w == IdentidadeTipoControladorFertil.Hidraulico_1_Grupo_30_Secao_Zalrevia:
+            case IdentidadeTipoControladorFertil.Hidraulico_1_Grupo_1_Pulverizador:
+            case IdentidadeTipoControladorFertil.Hidraulico_1_Grupo_2_Pulverizadores:
+            case IdentidadeTipoControladorFertil.Hidraulico_1_Grupo_3_Pulverizadores:
+            case IdentidadeTipoControladorFertil.Hidraulico_1_Grupo_30_Secao_Zalrevia:
                 itens = [new(StringsFertil.TelaSelecaoMenuManutencaoConfiguracaoMotor, async () => { await navigationController.PushAsync(configuracaoMotorHidraulico.Create(), fertilId).WithSync(); },
                     "avares://Solribex.Maquina.Apresentacao.Avalonia/Assets/motorHidraulico.png",
                     "avares://Solribex.Maquina.Apresentacao.Avalonia/Assets/motorHidraulicoPressed.png")];

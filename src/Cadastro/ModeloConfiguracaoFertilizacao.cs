@@ -22,11 +22,11 @@ public abstract class ModeloConfiguracaoFertilizacao<TControlador, TNavegacao> :
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     private float doseProduto3;
 
-    protected ModeloConfiguracaoFertilizacao(Bus bus, MessageDialog messageDialog, SynchronizationContext synchronizationContext, NavigationController navigationController, IdentidadeConfiguracaoAplicativo identidadeConfiguracaoAplicativo, ModeloAplicativoFertilizacao modeloAplicativo, TControlador controlador1, TNavegacao controlador2) 
-        : base(bus, messageDialog, synchronizationContext, navigationController, identidadeConfiguracaoAplicativo, modeloAplicativo, controlador1, controlador2, null, null)
+    protected ModeloConfiguracaoFertilizacao(Bus bus, MessageDialog messageDialog, SynchronizationContext synchronizationContext, NavigationController navigationController, IdentidadeConfiguracaoAplicativo identidadeConfiguracaoAplicativo, ModeloAplicativoFertilizacao modeloAplicativo, TControlador modeloControlador, TNavegacao modeloControladorNavegacao) 
+        : base(bus, messageDialog, synchronizationContext, navigationController, identidadeConfiguracaoAplicativo, modeloAplicativo, modeloControlador, modeloControladorNavegacao, null, null)
     {
-        ModeloControlador = controlador1;
-        ModeloControladorNavegacao = controlador2;
+        ModeloControlador = modeloControlador;
+        ModeloControladorNavegacao = modeloControladorNavegacao;
     }
 
     public TControlador ModeloControlador { get; }
