@@ -12,25 +12,25 @@ public class NaturalJenkBreaks : LegendWithPaint
     {
         List<float> data = values.OrderBy(v => v).ToList();
         int n = data.Count;
-        double[][] mat1 = new double[n + 1][];
+        double[][] lowerClassLimits = new double[n + 1][];
         for (var i = 0; i <= n; i++)
         {
-            mat1[i] = new double[numberOfClasses + 1];
+            lowerClassLimits[i] = new double[numberOfClasses + 1];
         }
 
-        double[][] mat2 = new double[n + 1][];
+        double[][] varianceCombinations = new double[n + 1][];
         for (var i = 0; i <= n; i++)
         {
-            mat2[i] = new double[numberOfClasses + 1];
+            varianceCombinations[i] = new double[numberOfClasses + 1];
         }
 
         for (var i = 1; i <= numberOfClasses; i++)
         {
-            mat1[1][i] = 1;
-            mat2[1][i] = 0;
+            lowerClassLimits[1][i] = 1;
+            varianceCombinations[1][i] = 0;
             for (var j = 2; j <= n; j++)
             {
-                mat2[j][i] = double.MaxValue;
+                varianceCombinations[j][i] = double.MaxValue;
             }
         }
 
@@ -43,29 +43,28 @@ public class NaturalJenkBreaks : LegendWithPaint
             for (var m = 1; m <= l; m++)
             {
                 int lowerClassLimit = l - m + 1;
-                double val = 0;
-                val = data[lowerClassLimit - 1];
+                double val = data[lowerClassLimit - 1];
                 sumX2 += val * val;
                 sum += val;
                 
                 w++;
                 v = sumX2 - sum * sum / w;
 
-                int i4 = lowerClassLimit - 1;
-                if (i4 != 0)
+                int previousIndex = lowerClassLimit - 1;
+                if (previousIndex != 0)
                 {
                     for (var j = 2; j <= numberOfClasses; j++)
                     {
-                        if (mat2[l][j] >= (v + mat2[i4][j - 1]))
+                        if (varianceCombinations[l][j] >= (v + varianceCombinations[previousIndex][j - 1]))
                         {
-                            mat1[l][j] = lowerClassLimit;
-                            mat2[l][j] = v + mat2[i4][j - 1];
+                            lowerClassLimits[l][j] = lowerClassLimit;
+                            varianceCombinations[l][j] = v + varianceCombinations[previousIndex][j - 1];
                         }
                     }
                 }
             }
-            mat1[l][1] = 1;
-            mat2[l][1] = v;
+            lowerClassLimits[l][1] = 1;
+            varianceCombinations[l][1] = v;
         }
 
         int k = data.Count;
@@ -75,11 +74,11 @@ public class NaturalJenkBreaks : LegendWithPaint
 
         for (var j = numberOfClasses; j >= 2; j--)
         {
-            int id = (int)(mat1[k][j]) - 2;
+            int id = (int)(lowerClassLimits[k][j]) - 2;
             if (id < 0)
                 id = 0;
             kclass[j - 2] = id;
-            k = (int)mat1[k][j] - 1;
+            k = (int)lowerClassLimits[k][j] - 1;
             if (k < 0)
                 k = 0;
         }

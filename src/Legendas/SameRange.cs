@@ -15,7 +15,7 @@ public class SameRange : LegendWithPaint
         float valueMin = data.Min();
         float valueMax = data.Max();
         float valueStart = valueMin;
-        float difference = (valueMax - valueMin) / (float)numberOfClasses;
+        float difference = (valueMax - valueMin) / numberOfClasses;
         List<Tuple<float, float>> classes = new List<Tuple<float, float>>();
         for (int i = 0; i < numberOfClasses; i++)
         {

@@ -17,20 +17,19 @@ namespace Solribex.Maquina.Controladores.AplicativoFertil.ModeloApresentacao.Leg
             int totalDiv = 7; // Total de divisões no degradê
 
             // Cria o degradê
-            List<Color> gradient = new List<Color>(totalDiv);
             Color startColor = Color.FromArgb(0, 0, 255); // Azul
             Color midColor = Color.FromArgb(0, 255, 0); // Verde
             Color endColor = Color.FromArgb(255, 0, 0);   // Vermelho
 
-            List<Color> gradedual = new List<Color>(gradient.Capacity);
+            List<Color> gradient = new List<Color>(totalDiv);
             // Transição de azul para verde
             int rStep = 0;
             int gStep = 0;
             int bStep = 0;
 
-            int half = gradient.Capacity / 2;
+            int half = totalDiv / 2;
 
-            if (gradient.Capacity > 1)
+            if (totalDiv > 1)
             {
                 rStep = (midColor.Red - startColor.Red) / half;
                 gStep = (midColor.Green - startColor.Green) / half;
@@ -39,17 +38,17 @@ namespace Solribex.Maquina.Controladores.AplicativoFertil.ModeloApresentacao.Leg
 
             for (int i = 0; i <= half; i++)
             {
-                gradedual.Add(Color.FromArgb(
+                gradient.Add(Color.FromArgb(
                     startColor.Red + i * rStep,
                     startColor.Green + i * gStep,
                     startColor.Blue + i * bStep));
             }
 
             // Transição de verde para vermelho
-            if (gradient.Capacity > 1)
+            if (totalDiv > 1)
             {
 
-                if (gradient.Capacity % 2 == 0)
+                if (totalDiv % 2 == 0)
                 {
                     rStep = (endColor.Red - midColor.Red) / (half - 1);
                     gStep = (endColor.Green - midColor.Green) / (half - 1);
@@ -62,9 +61,9 @@ namespace Solribex.Maquina.Controladores.AplicativoFertil.ModeloApresentacao.Leg
                     bStep = (endColor.Blue - midColor.Blue) / half;
                 }
             }
-            for (int i = half + 1; i < gradient.Capacity; i++)
+            for (int i = half + 1; i < totalDiv; i++)
             {
-                gradedual.Add(Color.FromArgb(
+                gradient.Add(Color.FromArgb(
                     midColor.Red + (i - half) * rStep,
                     midColor.Green + (i - half) * gStep,
                     midColor.Blue + (i - half) * bStep));
@@ -93,13 +92,13 @@ namespace Solribex.Maquina.Controladores.AplicativoFertil.ModeloApresentacao.Leg
             // Definição manual dos intervalos de desvio padrão
             float min = localValues.Min();
             float max = localValues.Max();
-            ranges.Add(new ColorRange(gradedual[0], new Paint(0, gradedual[0], true), System.MathF.Min(min, media - 4 * desvioPadrao), media - 3 * desvioPadrao));
-            ranges.Add(new ColorRange(gradedual[1], new Paint(0, gradedual[1], true), media - 3 * desvioPadrao, media - 2 * desvioPadrao));
-            ranges.Add(new ColorRange(gradedual[2], new Paint(0, gradedual[2], true), media - 2 * desvioPadrao, media - 1 * desvioPadrao));
-            ranges.Add(new ColorRange(gradedual[3], new Paint(0, gradedual[3], true), media - 1 * desvioPadrao, media + 1 * desvioPadrao));
-            ranges.Add(new ColorRange(gradedual[4], new Paint(0, gradedual[4], true), media + 1 * desvioPadrao, media + 2 * desvioPadrao));
-            ranges.Add(new ColorRange(gradedual[5], new Paint(0, gradedual[5], true), media + 2 * desvioPadrao, media + 3 * desvioPadrao));
-            ranges.Add(new ColorRange(gradedual[6], new Paint(0, gradedual[6], true), media + 3 * desvioPadrao, System.Math.Max(max, media + 4 * desvioPadrao)));
+            ranges.Add(new ColorRange(gradient[0], new Paint(0, gradient[0], true), System.MathF.Min(min, media - 4 * desvioPadrao), media - 3 * desvioPadrao));
+            ranges.Add(new ColorRange(gradient[1], new Paint(0, gradient[1], true), media - 3 * desvioPadrao, media - 2 * desvioPadrao));
+            ranges.Add(new ColorRange(gradient[2], new Paint(0, gradient[2], true), media - 2 * desvioPadrao, media - 1 * desvioPadrao));
+            ranges.Add(new ColorRange(gradient[3], new Paint(0, gradient[3], true), media - 1 * desvioPadrao, media + 1 * desvioPadrao));
+            ranges.Add(new ColorRange(gradient[4], new Paint(0, gradient[4], true), media + 1 * desvioPadrao, media + 2 * desvioPadrao));
+            ranges.Add(new ColorRange(gradient[5], new Paint(0, gradient[5], true), media + 2 * desvioPadrao, media + 3 * desvioPadrao));
+            ranges.Add(new ColorRange(gradient[6], new Paint(0, gradient[6], true), media + 3 * desvioPadrao, System.Math.Max(max, media + 4 * desvioPadrao)));
 
         }
 
