@@ -137,14 +137,14 @@ namespace Solribex.Maquina.Controladores.AplicativoFertil.ModeloApresentacao
         }
         public Color CorDoseTeorica
         {
-            get { return corDosetTeorica; }
+            get { return corDoseTeorica; }
             set
             {
-                if (corDosetTeorica == value)
+                if (corDoseTeorica == value)
                 {
                     return;
                 }
-                corDosetTeorica = value;
+                corDoseTeorica = value;
                 OnPropertyChanged();
             }
         }
@@ -177,7 +177,7 @@ namespace Solribex.Maquina.Controladores.AplicativoFertil.ModeloApresentacao
             }
         }
 
-        private Color corDosetTeorica;
+        private Color corDoseTeorica;
         private String produto = String.Empty;
         private String doseTeorica = String.Empty;
         private Boolean bordeTravarShown = true;
@@ -248,7 +248,7 @@ namespace Solribex.Maquina.Controladores.AplicativoFertil.ModeloApresentacao
             }
 
             await Bus.Send(new LigarPerspectiva(identidadeMapa, false)).NoSync();
-            var avisoVeiculo = await Bus.Send(new SelecionarVeiculo(new IdentidadeMapaVeiculo(identidadeMapa, 0xFF))).NoSync();
+            await Bus.Send(new SelecionarVeiculo(new IdentidadeMapaVeiculo(identidadeMapa, 0xFF))).NoSync();
 
         }
 
@@ -340,7 +340,7 @@ namespace Solribex.Maquina.Controladores.AplicativoFertil.ModeloApresentacao
                 var configuracaoAmbiente = new MapConfiguration(50,
                                                                 (Single)distanciaMinima, 1, 1.0f);
 
-                AvisosMapa avisoConfiguracaoDesenho = await Bus.Send(new ConfigurarMapa(identidadeMapa, configuracaoAmbiente)).NoSync();
+                await Bus.Send(new ConfigurarMapa(identidadeMapa, configuracaoAmbiente)).NoSync();
 
                 //Cria o layer imutavel para cadastrar os poligonos
 
@@ -361,7 +361,7 @@ namespace Solribex.Maquina.Controladores.AplicativoFertil.ModeloApresentacao
                 }
 
                 //Cria os intervalos de magnitudes e a legenda
-                legenda = new LegendaAscendingCustomStrategyFertil(new Color(255, 0, 255, 0), new Color(255, 255, 0, 0), doseMin, doseMax > doseMin ? doseMax : doseMin + 1, 0, 5, true);
+                legenda = new LegendaAscendingCustomStrategyFertil(new Color(255, 0, 255, 0), new Color(255, 255, 0, 0), doseMin, doseMax > doseMin ? doseMax : doseMin + 1, 0, NumDivisoes, true);
 
                 var rangesDy = legenda.GetRanges().ToArray();
                 Int32 contaRanges = 0;
@@ -490,7 +490,6 @@ namespace Solribex.Maquina.Controladores.AplicativoFertil.ModeloApresentacao
         private async Task TaskEnquadrarView()
         {
             await ContextSwitcher.SwitchTo(SynchronizationContext);
-            if (identidadeMapaLayerImutavel == null) return;
             if (identidadeMapaLayerImutavel == null) return;
             if (rectangle.Right - rectangle.Left != 0 &&
                 rectangle.Top - rectangle.Bottom != 0 &&

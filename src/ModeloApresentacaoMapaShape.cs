@@ -39,11 +39,11 @@ using Rectangle2D = Solribex.Mathematics.Model.Geometry.DoublePrecision.Rectangl
 namespace Solribex.Maquina.Controladores.AplicativoFertil.ModeloApresentacao;
 
 /// <summary>
-///		Modelo de apresentaÃ§Ã£o para mapa 3D com suporte a MapShape layers
+///		Modelo de apresentação para mapa 3D com suporte a MapShape layers
 /// </summary>
 /// <remarks>
-///		CaracterÃ­sticas:
-///		- Suporta atÃ© 5 colunas de sensores de MapShape dinamicamente
+///		Características:
+///		- Suporta até 5 colunas de sensores de MapShape dinamicamente
 ///		- Uma layer de shape por sensor de MapShape (limite de 5)
 /// </remarks>
 public class ModeloApresentacaoMapaShape : PresentationModelBase<ConfiguracaoProdutoDoses[], string>, IDisposable
@@ -54,7 +54,7 @@ public class ModeloApresentacaoMapaShape : PresentationModelBase<ConfiguracaoPro
     #region Constructors
 
     /// <summary>
-    ///		Inicializa uma nova instÃ¢ncia da classe <see cref="ModeloApresentacaoMapaShape"/>.
+    ///		Inicializa uma nova instância da classe <see cref="ModeloApresentacaoMapaShape"/>.
     /// </summary>
     public ModeloApresentacaoMapaShape
     (
@@ -101,11 +101,11 @@ public class ModeloApresentacaoMapaShape : PresentationModelBase<ConfiguracaoPro
 
     public ICommand ComandoEnquadrarView
     {
-        get => _CommandoEnquadrarView;
+        get => _ComandoEnquadrarView;
         set
         {
-            if (Equals(_CommandoEnquadrarView, value)) return;
-            _CommandoEnquadrarView = value;
+            if (Equals(_ComandoEnquadrarView, value)) return;
+            _ComandoEnquadrarView = value;
             OnPropertyChanged(nameof(ComandoEnquadrarView));
         }
     }
@@ -269,7 +269,7 @@ public class ModeloApresentacaoMapaShape : PresentationModelBase<ConfiguracaoPro
     #region Commands Implementation
 
     /// <summary>
-    ///		Comando para voltar Ã  tela anterior.
+    ///		Comando para voltar à tela anterior.
     /// </summary>
     protected async Task TaskComandoVoltar()
     {
@@ -294,20 +294,20 @@ public class ModeloApresentacaoMapaShape : PresentationModelBase<ConfiguracaoPro
     }
 
     /// <summary>
-    ///		Encontra colunas numÃ©ricas em um DataTable.
+    ///		Encontra colunas numéricas em um DataTable.
     /// </summary>
     private static List<string> FindNumericColumns(ColumnCollection columns)
     {
-        List<string> numColunm = new();
-        foreach (Column Column in columns)
+        List<string> numericColumns = new();
+        foreach (Column column in columns)
         {
-            if (Column.DataType != null && numericType.Contains(Column.DataType) && Column.Name != null)
+            if (column.DataType != null && numericType.Contains(column.DataType) && column.Name != null)
             {
-                numColunm.Add(Column.Name);
+                numericColumns.Add(column.Name);
             }
         }
 
-        return numColunm;
+        return numericColumns;
     }
 
     /// <summary>
@@ -340,7 +340,7 @@ public class ModeloApresentacaoMapaShape : PresentationModelBase<ConfiguracaoPro
     }
 
     /// <summary>
-    ///		Configura a cÃ¢mera do mapa.
+    ///		Configura a câmera do mapa.
     /// </summary>
     private async Task ConfigurarCamara()
     {
@@ -412,8 +412,8 @@ public class ModeloApresentacaoMapaShape : PresentationModelBase<ConfiguracaoPro
             ref topLeftPoint2D,
             ref bottomRightPoint2D);
 
-        double heightMap = shapeRectangle.Width;
-        double widthMap = shapeRectangle.Height;
+        double widthMap = shapeRectangle.Width;
+        double heightMap = shapeRectangle.Height;
         double mapDiagonal = Math.Max(heightMap, widthMap) / 3;
 
         MapConfiguration mapConfiguration = new(50, (float)mapDiagonal, 1, 1);
@@ -450,7 +450,7 @@ public class ModeloApresentacaoMapaShape : PresentationModelBase<ConfiguracaoPro
         List<float> maxVals = new List<float>();
         for (int i = 0; i < numericColumns.Count; i++)
         {
-            float val = ((Shape)shapeFile).Attributes[numericColumns[i]]
+            float val = shapeFile.Attributes[numericColumns[i]]
                 .DoubleToFloat();
             minVals.Add(val);
             maxVals.Add(val);
@@ -464,43 +464,43 @@ public class ModeloApresentacaoMapaShape : PresentationModelBase<ConfiguracaoPro
             {
                 Polygon2D degreePolygon = polygon2D;
                 GeoPolygon2D polygonRelative = GeoPolygon2D.FromDegreePolygon(ref degreePolygon);
-                Polygon2D tempRac = polygonRelative.ToUtm(CurrentUtmZone).ToMetrePolygon();
+                Polygon2D polygonUtm = polygonRelative.ToUtm(CurrentUtmZone).ToMetrePolygon();
 
                 for (int i = 0; i < numericColumns.Count; i++)
                 {
-                    float vaLSensorValeeQueImporta = ((Shape)shape).Attributes[numericColumns[i]].DoubleToFloat();
-                    if (vaLSensorValeeQueImporta < minVals[i])
+                    float valorSensor = shape.Attributes[numericColumns[i]].DoubleToFloat();
+                    if (valorSensor < minVals[i])
                     {
-                        minVals[i] = vaLSensorValeeQueImporta;
+                        minVals[i] = valorSensor;
                     }
 
-                    if (vaLSensorValeeQueImporta > maxVals[i])
+                    if (valorSensor > maxVals[i])
                     {
-                        maxVals[i] = vaLSensorValeeQueImporta;
+                        maxVals[i] = valorSensor;
                     }
 
-                    sensores[i].Add(vaLSensorValeeQueImporta);
+                    sensores[i].Add(valorSensor);
 
                     await Bus.Send
                     (
-                        new CadastrarPoligonoImutavel(layersSensores[i], tempRac, vaLSensorValeeQueImporta)
+                        new CadastrarPoligonoImutavel(layersSensores[i], polygonUtm, valorSensor)
                     ).NoSync();
                 }
 
-                treeNode2D.AddPoint(new PolygonKdTreeElement(tempRac, (uint)polygons.Count));
-                polygons.Add(tempRac);
+                treeNode2D.AddPoint(new PolygonKdTreeElement(polygonUtm, (uint)polygons.Count));
+                polygons.Add(polygonUtm);
 
-                double polygonMinY = tempRac.PolyLine2D.Points.Min(p => p.Y);
-                double polygonMaxY = tempRac.PolyLine2D.Points.Max(p => p.Y);
-                double polygonMinX = tempRac.PolyLine2D.Points.Min(p => p.X);
-                double polygonMaxX = tempRac.PolyLine2D.Points.Max(p => p.X);
+                double polygonMinY = polygonUtm.PolyLine2D.Points.Min(p => p.Y);
+                double polygonMaxY = polygonUtm.PolyLine2D.Points.Max(p => p.Y);
+                double polygonMinX = polygonUtm.PolyLine2D.Points.Min(p => p.X);
+                double polygonMaxX = polygonUtm.PolyLine2D.Points.Max(p => p.X);
 
                 maxY = polygonMaxY > maxY ? polygonMaxY : maxY;
                 minY = polygonMinY < minY ? polygonMinY : minY;
                 minX = polygonMinX < minX ? polygonMinX : minX;
                 maxX = polygonMaxX > maxX ? polygonMaxX : maxX;
 
-                areaHa += tempRac.Area() / 10000.0;
+                areaHa += polygonUtm.Area() / 10000.0;
             }
         }
 
@@ -512,7 +512,7 @@ public class ModeloApresentacaoMapaShape : PresentationModelBase<ConfiguracaoPro
                 minVals[column],
                 maxVals[column] > minVals[column] ? maxVals[column] : minVals[column] + 1,
                 0,
-                5,
+                NumDivisoes,
                 true));
 
             areasRanges.Add(new List<float>());
@@ -636,7 +636,7 @@ public class ModeloApresentacaoMapaShape : PresentationModelBase<ConfiguracaoPro
     /// </summary>
     private async Task TaskEnquadrarView()
     {
-        // comeÃ§ar na thread da view
+        // começar na thread da view
         await ContextSwitcher.SwitchTo(SynchronizationContext);
 
         if (identidadeMapa == null)
@@ -733,15 +733,13 @@ public class ModeloApresentacaoMapaShape : PresentationModelBase<ConfiguracaoPro
     }
 
     /// <summary>
-    ///		AvanÃ§a para o prÃ³ximo mapa de taxa variada.
+    ///		Avança para o próximo mapa de taxa variada.
     /// </summary>
     private void NextMap()
     {
         if (modeloApresentacaoConfiguracaoProduto.ShapeMaps == null)
             return;
-        int numMaps = modeloApresentacaoConfiguracaoProduto.ShapeMaps.Columns.Count;
-
-        numMaps = Math.Min(FindNumericColumns(modeloApresentacaoConfiguracaoProduto.ShapeMaps.Columns).Count, NumDivisoes);
+        int numMaps = Math.Min(FindNumericColumns(modeloApresentacaoConfiguracaoProduto.ShapeMaps.Columns).Count, NumDivisoes);
 
         SelectMap((selected + 1) % numMaps);
     }
@@ -754,14 +752,13 @@ public class ModeloApresentacaoMapaShape : PresentationModelBase<ConfiguracaoPro
         if (modeloApresentacaoConfiguracaoProduto.ShapeMaps == null)
             return;
 
-        int numMaps = modeloApresentacaoConfiguracaoProduto.ShapeMaps.Columns.Count;
-        numMaps = Math.Min(FindNumericColumns(modeloApresentacaoConfiguracaoProduto.ShapeMaps.Columns).Count, NumDivisoes);
+        int numMaps = Math.Min(FindNumericColumns(modeloApresentacaoConfiguracaoProduto.ShapeMaps.Columns).Count, NumDivisoes);
 
         SelectMap((selected - 1 + numMaps) % numMaps);
     }
 
     /// <summary>
-    ///		ObtÃ©m o nome da coluna de sensor baseado no Ã­ndice.
+    ///		Obtém o nome da coluna de sensor baseado no índice.
     /// </summary>
     private string GetSensorName(int index)
     {
@@ -784,7 +781,7 @@ public class ModeloApresentacaoMapaShape : PresentationModelBase<ConfiguracaoPro
     }
 
     /// <summary>
-    ///		Seleciona o mapa de taxa variada pelo Ã­ndice.
+    ///		Seleciona o mapa de taxa variada pelo índice.
     /// </summary>
     private async void SelectMap(int mapIndex)
     {
@@ -802,7 +799,7 @@ public class ModeloApresentacaoMapaShape : PresentationModelBase<ConfiguracaoPro
 
         if (layersSensores[selected] != null)
         {
-            AvisosMapa avisoAlterarVisibilidade = await Bus.Send
+            await Bus.Send
             (
                 new AlterarVisibilidadeLayerImutavel(layersSensores[selected], false)
             ).WithSync();
@@ -810,7 +807,7 @@ public class ModeloApresentacaoMapaShape : PresentationModelBase<ConfiguracaoPro
 
         if (layersSensores[mapIndex] != null)
         {
-            AvisosMapa avisoAlterarVisibilidadeShown = await Bus.Send
+            await Bus.Send
             (
                 new AlterarVisibilidadeLayerImutavel(layersSensores[mapIndex], true)
             ).WithSync();
@@ -826,7 +823,7 @@ public class ModeloApresentacaoMapaShape : PresentationModelBase<ConfiguracaoPro
                 Items.Add(items[mapIndex][i]);
             }
         else
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < NumDivisoes; i++)
             {
                 ItemLegenda newItem = new()
                 {
@@ -835,7 +832,7 @@ public class ModeloApresentacaoMapaShape : PresentationModelBase<ConfiguracaoPro
                     Percentage = 0,
                     Value = 0,
                     IsFirstItem = i == 0,
-                    IsLastItem = i == 4,
+                    IsLastItem = i == NumDivisoes - 1,
                     Color = new Color(255, 209, 211, 212)
                 };
                 Items.Add(newItem);
@@ -852,7 +849,7 @@ public class ModeloApresentacaoMapaShape : PresentationModelBase<ConfiguracaoPro
                 scaleFactor: 0.6f)
         ).WithSync();
 
-        // Se nÃ£o houver shape map
+        // Se não houver shape map
         if (treeNode2D == null)
         {
             DoseTeorica = Produto + ": --- kg/ha";
@@ -860,7 +857,7 @@ public class ModeloApresentacaoMapaShape : PresentationModelBase<ConfiguracaoPro
         }
         else
         {
-            // Atualizar dose teÃ³rica com a coluna do mapa selecionado
+            // Atualizar dose teórica com a coluna do mapa selecionado
             NearestNeighbour2D<PolygonKdTreeElement> tree =
                 treeNode2D.NearestNeighbours(ref pinsPosition, neighbourCount: 10);
             foreach (NeighbourResult<PolygonKdTreeElement> item in tree)
@@ -880,7 +877,7 @@ public class ModeloApresentacaoMapaShape : PresentationModelBase<ConfiguracaoPro
                 if (legendas[mapIndex] != null)
                     CorDoseTeorica = legendas[mapIndex].GetColor(sensores[mapIndex][(int)item.Value.ID]);
 
-                // Mover o pin para a posiÃ§Ã£o atual no novo mapa
+                // Mover o pin para a posição atual no novo mapa
                 await Bus.Send
                 (
                     new AlterarImagemMutavel
@@ -913,14 +910,14 @@ public class ModeloApresentacaoMapaShape : PresentationModelBase<ConfiguracaoPro
     };
 
 
-    // Estado bÃ¡sico
+    // Estado básico
     private bool _exibirCarregamento;
 
     // Mapa e layers
     private IdentidadeMapa? identidadeMapa = null;
     private IMapa3DLight? mapa3DInterface = null;
 
-    // Layers de shape - um para cada coluna de sensor (mÃ¡ximo 5)
+    // Layers de shape - um para cada coluna de sensor (máximo 5)
     private IdentidadeMapaLayerImutavel[]? layersSensores = null;
 
     private IdentidadeMapaLayerMutavel? layerPins = null;
@@ -947,7 +944,7 @@ public class ModeloApresentacaoMapaShape : PresentationModelBase<ConfiguracaoPro
     private string colunaSelecionadaName = string.Empty;
 
     // Commands
-    private ICommand _CommandoEnquadrarView;
+    private ICommand _ComandoEnquadrarView;
     private ICommand _ComandoZoomOut;
     private ICommand _ComandoZoomIn;
     private ICommand _ComandoAnterior;
