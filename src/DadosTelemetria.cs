@@ -17,8 +17,7 @@ namespace Solribex.Maquina.Controladores.AplicativoFertil.ModeloApresentacao
             {
                 var min = Polygon.PolyLine2D.Points.Min();
                 var max = Polygon.PolyLine2D.Points.Max();
-                var rect = new Rectangle2D(ref min, ref max);
-                return rect;
+                return new Rectangle2D(ref min, ref max);
             }
         }
 

@@ -306,7 +306,7 @@ public class ModeloApresentacaoListaDeAlarmes : ModeloApresentacaoControladorFer
 
         var comandoObterTodosAlarmesResumidos = new ObterTodasApontamentosAlarmeResumidoPorTrabalhoPorAplicacao(identidadeDispositivo, new IdentidadeTrabalhoPorAplicacao(identidadeTrabalho, identidadeTipoAplicacao), inicioPagina: 0, tamanhoPagina: int.MaxValue);
         var retornoObterTodosAlarmesResumidos = await bus.Send(comandoObterTodosAlarmesResumidos);
-        if (retornoObterTodosAlarmesResumidos.TryGetValue(out var alarmesResumidos, out var on))
+        if (retornoObterTodosAlarmesResumidos.TryGetValue(out var alarmesResumidos, out var avisosResumidos))
         {
             if (alarmesResumidos.Itens.Length > 0)
             {

@@ -340,7 +340,7 @@ public partial class ModeloApresentacaoMapaTrabalho : ModeloApresentacaoControla
 									.WithSync();
 
 							await
-								this.PrencherTelemetriasContinuas()
+								this.PreencherTelemetriasContinuas()
 									.WithSync();
 
 							await this.TaskEnquadrarView()
@@ -380,11 +380,11 @@ public partial class ModeloApresentacaoMapaTrabalho : ModeloApresentacaoControla
 									0,
 									100);
 
-						var consulta2 = await
+						var consultaSessoes = await
 							this.Bus.Send(
 								obterTodasSessoesDeTrabalhoPorTrabalhoPorAplicacao).WithSync();
 
-						if (!consulta2.TryGetValue(out var todosSessoesDeTrabalho,
+						if (!consultaSessoes.TryGetValue(out var todosSessoesDeTrabalho,
 							    out var sessoesAviso))
 						{
 							this.ShowPopupErro?.Invoke(
@@ -669,10 +669,10 @@ public partial class ModeloApresentacaoMapaTrabalho : ModeloApresentacaoControla
 		this.identidadeLayers[layerIndex] = identidadeMapaLayerImutavel;
 	}
 
-	private async Task PrencherTelemetriasContinuas()
+	private async Task PreencherTelemetriasContinuas()
 	{
-		var terminologiaSensorNome = this.ModeloControlador?.SessaoDoDispositivo?.Comando?.IdentidadeTrabalho;
-		if (terminologiaSensorNome != null && this.identidadeMapa != null)
+		var identidadeTrabalho = this.ModeloControlador?.SessaoDoDispositivo?.Comando?.IdentidadeTrabalho;
+		if (identidadeTrabalho != null && this.identidadeMapa != null)
 		{
 
 			var res = await
@@ -716,7 +716,7 @@ public partial class ModeloApresentacaoMapaTrabalho : ModeloApresentacaoControla
 				foreach (var item in valor.Secoes)
 				{
 					var geometria = item.Geometria;
-					var valoresGeometria = UtmConversions.ToUtm(ref geometria, (UtmZone)this.zone).ToMetrePolygon();
+					var valoresGeometria = UtmConversions.ToUtm(ref geometria, this.zone).ToMetrePolygon();
 
 					var newElement = new DadosTelemetria(valoresGeometria, item.ColecaoValorSensor);
 
@@ -755,11 +755,9 @@ public partial class ModeloApresentacaoMapaTrabalho : ModeloApresentacaoControla
 				new AlterarVisibilidadeLayerImutavel(
 					this.identidadeLayers[this.currentLayer], true)).NoSync();
 
-			var layersMutaveisIdentidade = await this.Bus.Send(
+			this.layerPins = await this.Bus.Send(
 				new CadastrarLayerMutavel(this.identidadeMapa,
 					LayerType.Image)).NoSync();
-
-			this.layerPins = layersMutaveisIdentidade;
 
 			if (this.layerPins != null)
 			{
@@ -789,7 +787,7 @@ public partial class ModeloApresentacaoMapaTrabalho : ModeloApresentacaoControla
 		if (this.kdTree == null)
 			return;
 
-		var center = new Point2D((double)onMapPosition.X, (double)onMapPosition.Y);
+		var center = new Point2D(onMapPosition.X, onMapPosition.Y);
 
 		this.PopupIsVisible = false;
 

@@ -221,13 +221,13 @@ public partial class ModeloApresentacaoRelatorioTrabalho
                         100,
                         false);
 
-        var consulta2 =
+        var consultaSessoes =
                 await Bus.Send<Result<Framework.Modelo.Consulta.PaginaResultado
                         <Mensagens.ModuloOperacao.SessoesDeTrabalho.Dados.SessaoDeTrabalho>,
                         Mensagens.ModuloOperacao.SessoesDeTrabalho.AvisosSessaoDeTrabalho>>
                         (obterTodasSessoesDeTrabalhoPorTrabalhoPorAplicacao);
 
-        if (!consulta2.TryGetValue(out var sessoesDeTrabalho,
+        if (!consultaSessoes.TryGetValue(out var sessoesDeTrabalho,
             out var avisoObterSessoesTrabalhoPorAplicacao))
         {
             await MessageDialog.ShowAsync(StringsFertil.SessoesDeTrabalhoNaoEncontradas +
@@ -241,13 +241,13 @@ public partial class ModeloApresentacaoRelatorioTrabalho
             return;
         }
 
-        var consulta3 = await Bus.Send<Result<Mensagens.ModuloCapacidade.Trabalhos.Dados.Trabalho,
+        var consultaTrabalho = await Bus.Send<Result<Mensagens.ModuloCapacidade.Trabalhos.Dados.Trabalho,
             Mensagens.ModuloCapacidade.Trabalhos.AvisosTrabalho>>(
             new Mensagens.ModuloCapacidade.Trabalhos.ObterTrabalho(
             ModeloControlador.SessaoDoDispositivo.Identidade.IdentidadeDispositivo,
             ModeloControlador.SessaoDoDispositivo.Comando.IdentidadeTrabalho));
 
-        if (!consulta3.TryGetValue(out var trabalho, out var avisoObterTrabalho))
+        if (!consultaTrabalho.TryGetValue(out var trabalho, out var avisoObterTrabalho))
         {
             await MessageDialog.ShowAsync(StringsFertil.TrabalhoNaoEncontrado +
                                           avisoObterTrabalho,
@@ -305,19 +305,19 @@ public partial class ModeloApresentacaoRelatorioTrabalho
 
         if (sessoesDeTrabalho.Itens.Length > 0)
         {
-            var sessaoesDeTrabalho = sessoesDeTrabalho.Itens.ToArray();
-            var ultimaSessoes = sessaoesDeTrabalho.Last();
+            var sessoes = sessoesDeTrabalho.Itens.ToArray();
+            var ultimaSessao = sessoes.Last();
 
-            indicadoresAtual.SubstituirValores(ultimaSessoes.ColecaoValorIndicador.ListaIndicadores, false);
+            indicadoresAtual.SubstituirValores(ultimaSessao.ColecaoValorIndicador.ListaIndicadores, false);
 
-            CarregarGeral(sessaoesDeTrabalho);
+            CarregarGeral(sessoes);
         }
 
         EscolhaGeral = ListaGeral[0];
         GerarPorcentagem();
     }
 
-    private void CarregarGeral(Mensagens.ModuloOperacao.SessoesDeTrabalho.Dados.SessaoDeTrabalho[] sessaoesDeTrabalho)
+    private void CarregarGeral(Mensagens.ModuloOperacao.SessoesDeTrabalho.Dados.SessaoDeTrabalho[] sessoes)
     {
         int quantidadeDeRendimentoTrabalhoValido = 0;
         int quantidadeDeRendimentoOperacionalValido = 0;
@@ -331,58 +331,58 @@ public partial class ModeloApresentacaoRelatorioTrabalho
         float rendimentoGlobal = 0;
         float areaTrabalhada = 0;
 
-        foreach (var sessoesDeTrabalhos in sessaoesDeTrabalho)
+        foreach (var sessaoDeTrabalho in sessoes)
         {
-            var page =
+            var indicadoresSessao =
                     new Maquina.Cadastro.ServicoAplicacao.DominioControlador.ModuloFertil.Indicadores.
                         IndicadoresFertil();
 
-            page.SubstituirValores(sessoesDeTrabalhos.ColecaoValorIndicador.ListaIndicadores,
+            indicadoresSessao.SubstituirValores(sessaoDeTrabalho.ColecaoValorIndicador.ListaIndicadores,
                 false);
 
-            indicadoresGeral.NivelTanqueP1 = page.NivelTanqueP1;
-            indicadoresGeral.NivelTanqueP2 = page.NivelTanqueP2;
-            indicadoresGeral.NivelTanqueP3 = page.NivelTanqueP3;
+            indicadoresGeral.NivelTanqueP1 = indicadoresSessao.NivelTanqueP1;
+            indicadoresGeral.NivelTanqueP2 = indicadoresSessao.NivelTanqueP2;
+            indicadoresGeral.NivelTanqueP3 = indicadoresSessao.NivelTanqueP3;
 
-            indicadoresGeral.TotalAplicadoP1 = indicadoresGeral.TotalAplicadoP1 + (page.TotalAplicadoP1 ?? 0f);
-            indicadoresGeral.TotalAplicadoP2 = indicadoresGeral.TotalAplicadoP2 + (page.TotalAplicadoP2 ?? 0f);
-            indicadoresGeral.TotalAplicadoP3 = indicadoresGeral.TotalAplicadoP3 + (page.TotalAplicadoP3 ?? 0f);
+            indicadoresGeral.TotalAplicadoP1 = indicadoresGeral.TotalAplicadoP1 + (indicadoresSessao.TotalAplicadoP1 ?? 0f);
+            indicadoresGeral.TotalAplicadoP2 = indicadoresGeral.TotalAplicadoP2 + (indicadoresSessao.TotalAplicadoP2 ?? 0f);
+            indicadoresGeral.TotalAplicadoP3 = indicadoresGeral.TotalAplicadoP3 + (indicadoresSessao.TotalAplicadoP3 ?? 0f);
 
-            indicadoresGeral.TempoTranslado = indicadoresGeral.TempoTranslado + (page.TempoTranslado ?? 0f);
-            indicadoresGeral.TempoProdutivo = indicadoresGeral.TempoProdutivo + (page.TempoProdutivo ?? 0f);
-            indicadoresGeral.TempoImprodutivo = indicadoresGeral.TempoImprodutivo + (page.TempoImprodutivo ?? 0f);
-            indicadoresGeral.TempoTrabalhado = indicadoresGeral.TempoTrabalhado + (page.TempoTrabalhado ?? 0f);
+            indicadoresGeral.TempoTranslado = indicadoresGeral.TempoTranslado + (indicadoresSessao.TempoTranslado ?? 0f);
+            indicadoresGeral.TempoProdutivo = indicadoresGeral.TempoProdutivo + (indicadoresSessao.TempoProdutivo ?? 0f);
+            indicadoresGeral.TempoImprodutivo = indicadoresGeral.TempoImprodutivo + (indicadoresSessao.TempoImprodutivo ?? 0f);
+            indicadoresGeral.TempoTrabalhado = indicadoresGeral.TempoTrabalhado + (indicadoresSessao.TempoTrabalhado ?? 0f);
 
-            indicadoresGeral.AreaTrabalhada = indicadoresGeral.AreaTrabalhada + (page.AreaTrabalhada ?? 0f);
-            indicadoresGeral.AreaEstimada = indicadoresGeral.AreaEstimada + (page.AreaEstimada ?? 0f);
+            indicadoresGeral.AreaTrabalhada = indicadoresGeral.AreaTrabalhada + (indicadoresSessao.AreaTrabalhada ?? 0f);
+            indicadoresGeral.AreaEstimada = indicadoresGeral.AreaEstimada + (indicadoresSessao.AreaEstimada ?? 0f);
 
-            if (page.RendimentoTrabalhado > 0f)
+            if (indicadoresSessao.RendimentoTrabalhado > 0f)
             {
-                rendimentoTrabalho = rendimentoTrabalho + (float) page.RendimentoTrabalhado;
+                rendimentoTrabalho = rendimentoTrabalho + (float) indicadoresSessao.RendimentoTrabalhado;
                 quantidadeDeRendimentoTrabalhoValido++;
             }
 
-            if (page.RendimentoOperacional > 0f)
+            if (indicadoresSessao.RendimentoOperacional > 0f)
             {
-                rendimentoOperacional = rendimentoOperacional + (float) page.RendimentoOperacional;
+                rendimentoOperacional = rendimentoOperacional + (float) indicadoresSessao.RendimentoOperacional;
                 quantidadeDeRendimentoOperacionalValido++;
             }
 
-            if (page.RendimentoGerencial > 0f)
+            if (indicadoresSessao.RendimentoGerencial > 0f)
             {
-                rendimentoGerencial = rendimentoGerencial + (float) page.RendimentoGerencial;
+                rendimentoGerencial = rendimentoGerencial + (float) indicadoresSessao.RendimentoGerencial;
                 quantidadeDeRendimentoGerencialValido++;
             }
 
-            if (page.RendimentoGlobal > 0f)
+            if (indicadoresSessao.RendimentoGlobal > 0f)
             {
-                rendimentoGlobal = rendimentoGlobal + (float) page.RendimentoGlobal;
+                rendimentoGlobal = rendimentoGlobal + (float) indicadoresSessao.RendimentoGlobal;
                 quantidadeDeRendimentoGlobalValido++;
             }
 
-            if (page.AreaTrabalhada > 0f)
+            if (indicadoresSessao.AreaTrabalhada > 0f)
             {
-                areaTrabalhada = areaTrabalhada + (float) page.AreaTrabalhada;
+                areaTrabalhada = areaTrabalhada + (float) indicadoresSessao.AreaTrabalhada;
                 quantidadeAreaTrabalhadaValido++;
             }
         }
