@@ -25,9 +25,9 @@ namespace Solribex.Maquina.Controladores.AplicativoFertil.ModeloApresentacao
         public ModeloApresentacaoDoseSensores(
             Bus bus,
             MessageDialog messageDialog,
-            SynchronizationContext synchronizatonContext,
+            SynchronizationContext synchronizationContext,
             NavigationController navigationController) :
-            base(bus, messageDialog, synchronizatonContext, navigationController)
+            base(bus, messageDialog, synchronizationContext, navigationController)
         {
 
             ComandoSalvar = new SynchronizedCommand(TaskComandoSalvar);

@@ -35,7 +35,7 @@ public class ModeloApresentacaoDoseTeorica : ModeloApresentacaoControladorFertil
     private MetasIndicadorFertil metasFertilIndicador = new();
     private TrabalhoPorAplicacao? trabalhoPorAplicacao;
 
-    public ModeloApresentacaoDoseTeorica(Framework.Aplicacao.Messaging.Bus bus, MessageDialog messageDialog, SynchronizationContext synchronizatonContext, Factory<PresenterBase<ModeloApresentacaoMapaShape, ConfiguracaoProdutoDoses[], string?>> fabricaApresentacaoMapaShape, Factory<PresenterBase<ModeloApresentacaoMapaDoseTeorica, ConfiguracaoProdutoDoses[], Void>> fabricaApresentacaoMapaDoseTeorica, NavigationController navigationController, OpenShapeFileDialog openShapeFileDialog) : base(bus, messageDialog, synchronizatonContext, navigationController)
+    public ModeloApresentacaoDoseTeorica(Framework.Aplicacao.Messaging.Bus bus, MessageDialog messageDialog, SynchronizationContext synchronizationContext, Factory<PresenterBase<ModeloApresentacaoMapaShape, ConfiguracaoProdutoDoses[], string?>> fabricaApresentacaoMapaShape, Factory<PresenterBase<ModeloApresentacaoMapaDoseTeorica, ConfiguracaoProdutoDoses[], Void>> fabricaApresentacaoMapaDoseTeorica, NavigationController navigationController, OpenShapeFileDialog openShapeFileDialog) : base(bus, messageDialog, synchronizationContext, navigationController)
     {
         this.fabricaApresentacaoMapaShape = fabricaApresentacaoMapaShape;
         this.fabricaApresentacaoMapaDoseTeorica = fabricaApresentacaoMapaDoseTeorica;

@@ -14,8 +14,8 @@ using Presentation.View;
 public class ModeloApresentacaoConfiguracaoHidraulico1P : ModeloConfiguracaoFertilizacao<ControladorFertilProduto1Hidraulico, ModeloControladorNavegacao>,
     ComandosFertilizacaoBasica
 {
-    public ModeloApresentacaoConfiguracaoHidraulico1P(Framework.Aplicacao.Messaging.Bus bus, MessageDialog messageDialog, SynchronizationContext synchronizatonContext, NavigationController navigationController, ModeloAplicacaoFertilizacaoBasica fertilizacaoBasica, ModeloAplicativoFertilizacao modeloAplicativo, ControladorFertilProduto1Hidraulico controladorSolido) :
-        base(bus, messageDialog, synchronizatonContext, navigationController, ServicoConfiguracaoAplicativoFertilizacao.ConfiguracaoAplicativo(IdentidadeConfiguracaoAplicativoFertilizacao.INSTANCIA0_TELEMETRIA), modeloAplicativo, controladorSolido, null)
+    public ModeloApresentacaoConfiguracaoHidraulico1P(Framework.Aplicacao.Messaging.Bus bus, MessageDialog messageDialog, SynchronizationContext synchronizationContext, NavigationController navigationController, ModeloAplicacaoFertilizacaoBasica fertilizacaoBasica, ModeloAplicativoFertilizacao modeloAplicativo, ControladorFertilProduto1Hidraulico controladorSolido) :
+        base(bus, messageDialog, synchronizationContext, navigationController, ServicoConfiguracaoAplicativoFertilizacao.ConfiguracaoAplicativo(IdentidadeConfiguracaoAplicativoFertilizacao.INSTANCIA0_TELEMETRIA), modeloAplicativo, controladorSolido, null)
     {
         ComandoDose = new SynchronizedCommand(() => fertilizacaoBasica.TaskDose(ModeloControlador));
         ComandoAlarme = new SynchronizedCommand(() => fertilizacaoBasica.TaskAlarme(ModeloControlador.Identidade));

@@ -14,8 +14,8 @@ using Presentation.View;
 public class ModeloApresentacaoConfiguracaoHidraulico1PGuia : ModeloConfiguracaoFertilizacao<ControladorFertilProduto1Hidraulico, ModeloControladorNavegacao>,
     ComandosFertilizacaoBasica
 {
-    public ModeloApresentacaoConfiguracaoHidraulico1PGuia(Framework.Aplicacao.Messaging.Bus bus, MessageDialog messageDialog, SynchronizationContext synchronizatonContext, NavigationController navigationController, ModeloAplicacaoFertilizacaoBasica fertilizacaoBasica, ModeloAplicativoFertilizacao modeloAplicativo, ControladorFertilProduto1Hidraulico controladorSolido, ControladorVeiculoGuia controladorVeiculoGuia) :
-        base(bus, messageDialog, synchronizatonContext, navigationController, ServicoConfiguracaoAplicativoFertilizacao.ConfiguracaoAplicativo(IdentidadeConfiguracaoAplicativoFertilizacao.INSTANCIA2_GUIA), modeloAplicativo, controladorSolido, controladorVeiculoGuia)
+    public ModeloApresentacaoConfiguracaoHidraulico1PGuia(Framework.Aplicacao.Messaging.Bus bus, MessageDialog messageDialog, SynchronizationContext synchronizationContext, NavigationController navigationController, ModeloAplicacaoFertilizacaoBasica fertilizacaoBasica, ModeloAplicativoFertilizacao modeloAplicativo, ControladorFertilProduto1Hidraulico controladorSolido, ControladorVeiculoGuia controladorVeiculoGuia) :
+        base(bus, messageDialog, synchronizationContext, navigationController, ServicoConfiguracaoAplicativoFertilizacao.ConfiguracaoAplicativo(IdentidadeConfiguracaoAplicativoFertilizacao.INSTANCIA2_GUIA), modeloAplicativo, controladorSolido, controladorVeiculoGuia)
     {
         ComandoDose = new SynchronizedCommand(() => fertilizacaoBasica.TaskDose(ModeloControlador));
         ComandoAlarme = new SynchronizedCommand(() => fertilizacaoBasica.TaskAlarme(ModeloControlador.Identidade));

@@ -15,8 +15,8 @@ public class ModeloApresentacaoConfiguracaoHidraulico2P : ModeloConfiguracaoFert
     ComandosFertilizacaoBasica
 {
     private readonly ModeloAplicacaoFertilizacaoBasica fertilizacaoBasica;
-    public ModeloApresentacaoConfiguracaoHidraulico2P(Framework.Aplicacao.Messaging.Bus bus, MessageDialog messageDialog, SynchronizationContext synchronizatonContext, NavigationController navigationController, ModeloAplicacaoFertilizacaoBasica fertilizacaoBasica, ModeloAplicativoFertilizacao modeloAplicativo, ControladorFertilProduto2Hidraulico controladorSolido) :
-        base(bus, messageDialog, synchronizatonContext, navigationController, ServicoConfiguracaoAplicativoFertilizacao.ConfiguracaoAplicativo(IdentidadeConfiguracaoAplicativoFertilizacao.INSTANCIA1_TELEMETRIA), modeloAplicativo, controladorSolido, null)
+    public ModeloApresentacaoConfiguracaoHidraulico2P(Framework.Aplicacao.Messaging.Bus bus, MessageDialog messageDialog, SynchronizationContext synchronizationContext, NavigationController navigationController, ModeloAplicacaoFertilizacaoBasica fertilizacaoBasica, ModeloAplicativoFertilizacao modeloAplicativo, ControladorFertilProduto2Hidraulico controladorSolido) :
+        base(bus, messageDialog, synchronizationContext, navigationController, ServicoConfiguracaoAplicativoFertilizacao.ConfiguracaoAplicativo(IdentidadeConfiguracaoAplicativoFertilizacao.INSTANCIA1_TELEMETRIA), modeloAplicativo, controladorSolido, null)
     {
         this.fertilizacaoBasica = fertilizacaoBasica;
         ComandoDose = new SynchronizedCommand(() => fertilizacaoBasica.TaskDose(ModeloControlador));

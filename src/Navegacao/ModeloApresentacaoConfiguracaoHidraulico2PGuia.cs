@@ -34,13 +34,13 @@ namespace Solribex.Maquina.Controladores.AplicativoFertil.ModeloApresentacao.Nav
         #endregion
         #region CONSTRUTOR
         public ModeloApresentacaoConfiguracaoHidraulico2PGuia(Bus bus, MessageDialog messageDialog,
-            System.Threading.SynchronizationContext synchronizatonContext,
+            System.Threading.SynchronizationContext synchronizationContext,
             NavigationController navigationController,
             ModeloAplicacaoFertilizacaoBasica fertilizacaoBasica, Cadastro.ModeloAplicativoFertilizacao modeloAplicativo,
             ControladorFertilProduto2Hidraulico controladorSolido,
             ControladorVeiculoGuia controladorVeiculoGuia) :
             base(bus,
-                messageDialog, synchronizatonContext, navigationController,
+                messageDialog, synchronizationContext, navigationController,
             ServicoConfiguracaoAplicativoFertilizacao.ConfiguracaoAplicativo(IdentidadeConfiguracaoAplicativoFertilizacao.Configuracao7), modeloAplicativo,
             controladorSolido, controladorVeiculoGuia)
         {

@@ -32,12 +32,12 @@ namespace Solribex.Maquina.Controladores.AplicativoFertil.ModeloApresentacao.Nav
         #endregion
         #region CONSTRUTOR
         public ModeloApresentacaoConfiguracaoHidraulico3P(Bus bus, MessageDialog messageDialog,
-            System.Threading.SynchronizationContext synchronizatonContext,
+            System.Threading.SynchronizationContext synchronizationContext,
             NavigationController navigationController,
             ModeloAplicacaoFertilizacaoBasica fertilizacaoBasica, Cadastro.ModeloAplicativoFertilizacao modeloAplicativo,
             ControladorFertilProduto3Hidraulico controladorSolido) :
             base(bus,
-                messageDialog, synchronizatonContext, navigationController,
+                messageDialog, synchronizationContext, navigationController,
             ServicoConfiguracaoAplicativoFertilizacao.ConfiguracaoAplicativo(IdentidadeConfiguracaoAplicativoFertilizacao.Configuracao9), modeloAplicativo,
             controladorSolido, null)
         {

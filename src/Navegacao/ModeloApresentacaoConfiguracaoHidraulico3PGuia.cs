@@ -18,10 +18,10 @@ namespace Solribex.Maquina.Controladores.AplicativoFertil.ModeloApresentacao.Nav
         #region Construtor
 
         public ModeloApresentacaoConfiguracaoHidraulico3PGuia(
-            Bus bus, MessageDialog messageDialog, SynchronizationContext synchronizatonContext,
+            Bus bus, MessageDialog messageDialog, SynchronizationContext synchronizationContext,
             NavigationController navigationController, ModeloAplicacaoFertilizacaoBasica fertilizacaoBasica, ModeloAplicativoFertilizacao modeloAplicativo,
             ControladorFertilProduto3Hidraulico controladorSolido, ControladorVeiculoGuia controladorVeiculoGuia)
-            : base(bus, messageDialog, synchronizatonContext, navigationController, ServicoConfiguracaoAplicativoFertilizacao.ConfiguracaoAplicativo(IdentidadeConfiguracaoAplicativoFertilizacao.FERTILIZACAO_HIDRAULICO_3_PRODUTOS_GUIA), modeloAplicativo, controladorSolido, controladorVeiculoGuia)
+            : base(bus, messageDialog, synchronizationContext, navigationController, ServicoConfiguracaoAplicativoFertilizacao.ConfiguracaoAplicativo(IdentidadeConfiguracaoAplicativoFertilizacao.FERTILIZACAO_HIDRAULICO_3_PRODUTOS_GUIA), modeloAplicativo, controladorSolido, controladorVeiculoGuia)
         {
             this.ComandoDose = new SynchronizedCommand(() => fertilizacaoBasica.TaskDose(ModeloControlador));
             this.ComandoAlarme = new SynchronizedCommand(() => fertilizacaoBasica.TaskAlarme(ModeloControlador.Identidade));

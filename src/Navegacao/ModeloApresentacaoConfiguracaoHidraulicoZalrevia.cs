@@ -18,10 +18,10 @@ namespace Solribex.Maquina.Controladores.AplicativoFertil.ModeloApresentacao.Nav
         private readonly ModeloAplicacaoFertilizacaoBasica fertilizacaoBasica;
 
         public ModeloApresentacaoConfiguracaoHidraulicoZalrevia(
-            Bus bus, MessageDialog messageDialog, SynchronizationContext synchronizatonContext,
+            Bus bus, MessageDialog messageDialog, SynchronizationContext synchronizationContext,
             NavigationController navigationController, ModeloAplicacaoFertilizacaoBasica fertilizacaoBasica, ModeloAplicativoFertilizacao modeloAplicativo,
             ControladorFertilProduto1HidraulicoZalrevia controladorSolido)
-            : base(bus, messageDialog, synchronizatonContext, navigationController, ServicoConfiguracaoAplicativoFertilizacao.ConfiguracaoAplicativo(IdentidadeConfiguracaoAplicativoFertilizacao.FERTILIZACAO_HIDRAULICO_ZALREVIA), modeloAplicativo, controladorSolido, null)
+            : base(bus, messageDialog, synchronizationContext, navigationController, ServicoConfiguracaoAplicativoFertilizacao.ConfiguracaoAplicativo(IdentidadeConfiguracaoAplicativoFertilizacao.FERTILIZACAO_HIDRAULICO_ZALREVIA), modeloAplicativo, controladorSolido, null)
         {
             this.fertilizacaoBasica = fertilizacaoBasica;
 

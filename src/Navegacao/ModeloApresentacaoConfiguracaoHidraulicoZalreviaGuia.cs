@@ -25,7 +25,7 @@ namespace Solribex.Maquina.Controladores.AplicativoFertil.ModeloApresentacao.Nav
       (      
              Bus bus,     
       	     MessageDialog messageDialog,
-      	     SynchronizationContext synchronizatonContext, 		   
+      	     SynchronizationContext synchronizationContext, 		   
              NavigationController navigationController,
                
              ModeloAplicacaoFertilizacaoBasica fertilizacaoBasica,
@@ -38,7 +38,7 @@ namespace Solribex.Maquina.Controladores.AplicativoFertil.ModeloApresentacao.Nav
       (        
       	     bus,
        	     messageDialog,
-         	 synchronizatonContext,  
+         	 synchronizationContext,  
            	 navigationController,
            
              ServicoConfiguracaoAplicativoFertilizacao.ConfiguracaoAplicativo

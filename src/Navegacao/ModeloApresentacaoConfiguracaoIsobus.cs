@@ -29,7 +29,7 @@ namespace Solribex.Maquina.Controladores.AplicativoFertil.ModeloApresentacao.Nav
       (      
              Bus bus,     
       	     MessageDialog messageDialog,
-      	     SynchronizationContext synchronizatonContext, 		   
+      	     SynchronizationContext synchronizationContext, 		   
              NavigationController navigationController,
                
              ModeloAplicacaoFertilizacaoBasica fertilizacaoBasica,
@@ -41,7 +41,7 @@ namespace Solribex.Maquina.Controladores.AplicativoFertil.ModeloApresentacao.Nav
       (        
       	     bus,
        	     messageDialog,
-         	 synchronizatonContext,  
+         	 synchronizationContext,  
            	 navigationController,
            
              ServicoConfiguracaoAplicativoFertilizacao.ConfiguracaoAplicativo

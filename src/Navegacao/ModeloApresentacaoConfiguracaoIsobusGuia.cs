@@ -11,10 +11,10 @@ namespace Solribex.Maquina.Controladores.AplicativoFertil.ModeloApresentacao.Nav
 
 public class ModeloApresentacaoConfiguracaoIsobusGuia : Cadastro.ModeloConfiguracaoFertilizacao<ControladorFertilIsobus, ControladorNavegacao.ModeloApresentacao.Cadastro.ModeloControladorNavegacao>, ComandosFertilizacaoBasica
 {
-    public ModeloApresentacaoConfiguracaoIsobusGuia(Bus bus, MessageDialog messageDialog, SynchronizationContext synchronizatonContext, NavigationController navigationController,
+    public ModeloApresentacaoConfiguracaoIsobusGuia(Bus bus, MessageDialog messageDialog, SynchronizationContext synchronizationContext, NavigationController navigationController,
         ModeloAplicacaoFertilizacaoBasica fertilizacaoBasica, Cadastro.ModeloAplicativoFertilizacao modeloAplicativo, ControladorFertilIsobus controladorSolido,
         ControladorVeiculoGuia controladorVeiculoGuia)
-        : base(bus, messageDialog, synchronizatonContext, navigationController, ServicoConfiguracaoAplicativoFertilizacao.ConfiguracaoAplicativo(IdentidadeConfiguracaoAplicativoFertilizacao.Isobus_Guia), modeloAplicativo, controladorSolido, controladorVeiculoGuia)
+        : base(bus, messageDialog, synchronizationContext, navigationController, ServicoConfiguracaoAplicativoFertilizacao.ConfiguracaoAplicativo(IdentidadeConfiguracaoAplicativoFertilizacao.Isobus_Guia), modeloAplicativo, controladorSolido, controladorVeiculoGuia)
     {
         ComandoDose = new SynchronizedCommand(() => fertilizacaoBasica.TaskDose(ModeloControlador), SynchronizationBehavior.Block, true);
         ComandoAlarme = new SynchronizedCommand(() => fertilizacaoBasica.TaskAlarme(ModeloControlador.Identidade), SynchronizationBehavior.Block, true);

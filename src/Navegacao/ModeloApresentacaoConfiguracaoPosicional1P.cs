@@ -11,9 +11,9 @@ namespace Solribex.Maquina.Controladores.AplicativoFertil.ModeloApresentacao.Nav
 
 public class ModeloApresentacaoConfiguracaoPosicional1P : Cadastro.ModeloConfiguracaoFertilizacao<ControladorFertilProduto1Posicional, ControladorNavegacao.ModeloApresentacao.Cadastro.ModeloControladorNavegacao>, ComandosFertilizacaoBasica
 {
-    public ModeloApresentacaoConfiguracaoPosicional1P(Bus bus, MessageDialog messageDialog, SynchronizationContext synchronizatonContext, NavigationController navigationController,
+    public ModeloApresentacaoConfiguracaoPosicional1P(Bus bus, MessageDialog messageDialog, SynchronizationContext synchronizationContext, NavigationController navigationController,
         ModeloAplicacaoFertilizacaoBasica fertilizacaoBasica, Cadastro.ModeloAplicativoFertilizacao modeloAplicativo, ControladorFertilProduto1Posicional controladorSolido)
-        : base(bus, messageDialog, synchronizatonContext, navigationController, ServicoConfiguracaoAplicativoFertilizacao.ConfiguracaoAplicativo(IdentidadeConfiguracaoAplicativoFertilizacao.Padrao), modeloAplicativo, controladorSolido, null)
+        : base(bus, messageDialog, synchronizationContext, navigationController, ServicoConfiguracaoAplicativoFertilizacao.ConfiguracaoAplicativo(IdentidadeConfiguracaoAplicativoFertilizacao.Padrao), modeloAplicativo, controladorSolido, null)
     {
         ComandoDose = new SynchronizedCommand(() => fertilizacaoBasica.TaskDose(ModeloControlador), SynchronizationBehavior.Block, true);
         ComandoAlarme = new SynchronizedCommand(() => fertilizacaoBasica.TaskAlarme(ModeloControlador.Identidade), SynchronizationBehavior.Block, true);

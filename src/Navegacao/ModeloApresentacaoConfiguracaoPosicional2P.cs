@@ -13,14 +13,14 @@ public class ModeloApresentacaoConfiguracaoPosicional2P : ModeloConfiguracaoFert
 
     public ModeloApresentacaoConfiguracaoPosicional2P(Bus bus,
         MessageDialog messageDialog,
-        System.Threading.SynchronizationContext synchronizatonContext,
+        System.Threading.SynchronizationContext synchronizationContext,
         NavigationController navigationController,
         ModeloAplicacaoFertilizacaoBasica fertilizacaoBasica,
         ModeloAplicativoFertilizacao modeloAplicativo,
         ControladorFertilProduto2Posicional controladorSolido) :
         base(bus,
             messageDialog,
-            synchronizatonContext,
+            synchronizationContext,
             navigationController,
             ServicoConfiguracaoAplicativoFertilizacao.ConfiguracaoAplicativo(IdentidadeConfiguracaoAplicativoFertilizacao.FertilizacaoDoseManual2P),
             modeloAplicativo,

@@ -13,7 +13,7 @@ public class ModeloApresentacaoConfiguracaoPosicional2PGuia : ModeloConfiguracao
 {
     public ModeloApresentacaoConfiguracaoPosicional2PGuia(Bus bus,
         MessageDialog messageDialog,
-        System.Threading.SynchronizationContext synchronizatonContext,
+        System.Threading.SynchronizationContext synchronizationContext,
         NavigationController navigationController,
         ModeloAplicacaoFertilizacaoBasica fertilizacaoBasica,
         ModeloAplicativoFertilizacao modeloAplicativo,
@@ -21,7 +21,7 @@ public class ModeloApresentacaoConfiguracaoPosicional2PGuia : ModeloConfiguracao
         ControladorVeiculoGuia controladorVeiculoGuia) :
         base(bus,
             messageDialog,
-            synchronizatonContext,
+            synchronizationContext,
             navigationController,
             ServicoConfiguracaoAplicativoFertilizacao.ConfiguracaoAplicativo(IdentidadeConfiguracaoAplicativoFertilizacao.FertilizacaoGuiada2P),
         modeloAplicativo,

@@ -13,14 +13,14 @@ public class ModeloApresentacaoConfiguracaoPosicional3P : ModeloConfiguracaoFert
 
     public ModeloApresentacaoConfiguracaoPosicional3P(Bus bus,
         MessageDialog messageDialog,
-        System.Threading.SynchronizationContext synchronizatonContext,
+        System.Threading.SynchronizationContext synchronizationContext,
         NavigationController navigationController,
         ModeloAplicacaoFertilizacaoBasica fertilizacaoBasica,
         ModeloAplicativoFertilizacao modeloAplicativo,
         ControladorFertilProduto3Posicional controladorSolido) :
         base(bus,
             messageDialog,
-            synchronizatonContext,
+            synchronizationContext,
             navigationController,
             ServicoConfiguracaoAplicativoFertilizacao.ConfiguracaoAplicativo(IdentidadeConfiguracaoAplicativoFertilizacao.FertilizacaoDoseManual3P),
             modeloAplicativo,

@@ -17,7 +17,7 @@ namespace Solribex.Maquina.Controladores.AplicativoFertil.ModeloApresentacao.Nav
         public ModeloApresentacaoConfiguracaoPosicional3PGuia(
             Bus bus,
             MessageDialog messageDialog,
-            SynchronizationContext synchronizatonContext,
+            SynchronizationContext synchronizationContext,
             NavigationController navigationController,
             ModeloAplicacaoFertilizacaoBasica fertilizacaoBasica,
             ModeloAplicativoFertilizacao modeloAplicativo,
@@ -26,7 +26,7 @@ namespace Solribex.Maquina.Controladores.AplicativoFertil.ModeloApresentacao.Nav
             : base(
                 bus,
                 messageDialog,
-                synchronizatonContext,
+                synchronizationContext,
                 navigationController,
                 ServicoConfiguracaoAplicativoFertilizacao.ConfiguracaoAplicativo(IdentidadeConfiguracaoAplicativoFertilizacao.ConfiguracaoPosicional3P),
                 modeloAplicativo,

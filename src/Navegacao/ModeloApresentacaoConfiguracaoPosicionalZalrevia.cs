@@ -16,7 +16,7 @@ namespace Solribex.Maquina.Controladores.AplicativoFertil.ModeloApresentacao.Nav
         public ModeloApresentacaoConfiguracaoPosicionalZalrevia(
             Bus bus,
             MessageDialog messageDialog,
-            SynchronizationContext synchronizatonContext,
+            SynchronizationContext synchronizationContext,
             NavigationController navigationController,
             ModeloAplicacaoFertilizacaoBasica fertilizacaoBasica,
             ModeloAplicativoFertilizacao modeloAplicativo,
@@ -24,7 +24,7 @@ namespace Solribex.Maquina.Controladores.AplicativoFertil.ModeloApresentacao.Nav
             : base(
                 bus,
                 messageDialog,
-                synchronizatonContext,
+                synchronizationContext,
                 navigationController,
                 ServicoConfiguracaoAplicativoFertilizacao.ConfiguracaoAplicativo(IdentidadeConfiguracaoAplicativoFertilizacao.ConfiguracaoPosicionalZalrevia),
                 modeloAplicativo,

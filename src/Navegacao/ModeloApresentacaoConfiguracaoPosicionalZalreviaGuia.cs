@@ -16,8 +16,8 @@ using Solribex.Presentation.View;
 
 public class ModeloApresentacaoConfiguracaoPosicionalZalreviaGuia : ModeloConfiguracaoFertilizacao<ControladorFertilProduto1PosicionalZalrevia, ModeloControladorNavegacao>, ComandosFertilizacaoBasica
 {
-    public ModeloApresentacaoConfiguracaoPosicionalZalreviaGuia(Bus bus, MessageDialog messageDialog, SynchronizationContext synchronizatonContext, NavigationController navigationController, ModeloAplicacaoFertilizacaoBasica fertilizacaoBasica, ModeloAplicativoFertilizacao modeloAplicativo, ControladorFertilProduto1PosicionalZalrevia controladorSolido, ControladorVeiculoGuia controladorVeiculoGuia) :
-    base(bus, messageDialog, synchronizatonContext, navigationController, ServicoConfiguracaoAplicativoFertilizacao.ConfiguracaoAplicativo(IdentidadeConfiguracaoAplicativoFertilizacao.AplicativoGuiaPosicional1SerieSolidoSerieManual), modeloAplicativo, controladorSolido, controladorVeiculoGuia)
+    public ModeloApresentacaoConfiguracaoPosicionalZalreviaGuia(Bus bus, MessageDialog messageDialog, SynchronizationContext synchronizationContext, NavigationController navigationController, ModeloAplicacaoFertilizacaoBasica fertilizacaoBasica, ModeloAplicativoFertilizacao modeloAplicativo, ControladorFertilProduto1PosicionalZalrevia controladorSolido, ControladorVeiculoGuia controladorVeiculoGuia) :
+    base(bus, messageDialog, synchronizationContext, navigationController, ServicoConfiguracaoAplicativoFertilizacao.ConfiguracaoAplicativo(IdentidadeConfiguracaoAplicativoFertilizacao.AplicativoGuiaPosicional1SerieSolidoSerieManual), modeloAplicativo, controladorSolido, controladorVeiculoGuia)
     {
         this.ComandoDose = new SynchronizedCommand(() => fertilizacaoBasica.TaskDose(this.ModeloControlador));
         this.ComandoAlarme = new SynchronizedCommand(() => fertilizacaoBasica.TaskAlarme(this.ModeloControlador.Identidade));
