@@ -286,7 +286,7 @@ public class ModeloApresentacaoDoseTeorica : ModeloApresentacaoControladorFertil
         return true;
     }
 
-    private void ImperdirSalvar()
+    private void PermitirSalvar()
     {
         Produto1.PodeSalvar = true;
         Produto2.PodeSalvar = true;
@@ -308,7 +308,7 @@ public class ModeloApresentacaoDoseTeorica : ModeloApresentacaoControladorFertil
                 Produto2.Dose = 0.0f;
                 Produto3.Dose = 0.0f;
                 BordeTravarShown = false;
-                ImperdirSalvar();
+                PermitirSalvar();
             }, null);
             return;
         }
@@ -343,7 +343,7 @@ public class ModeloApresentacaoDoseTeorica : ModeloApresentacaoControladorFertil
             SynchronizationContext.Send((d) =>
             {
                 BordeTravarShown = false;
-                ImperdirSalvar();
+                PermitirSalvar();
             }, null);
             return;
         }
@@ -362,7 +362,7 @@ public class ModeloApresentacaoDoseTeorica : ModeloApresentacaoControladorFertil
                 Produto3.InformacaoShapePoligono = null;
 
                 BordeTravarShown = false;
-                ImperdirSalvar();
+                PermitirSalvar();
             }, null);
             return;
         }
@@ -407,7 +407,7 @@ public class ModeloApresentacaoDoseTeorica : ModeloApresentacaoControladorFertil
             }
 
             BordeTravarShown = false;
-            ImperdirSalvar();
+            PermitirSalvar();
         }, null);
     }
 
@@ -419,8 +419,8 @@ public class ModeloApresentacaoDoseTeorica : ModeloApresentacaoControladorFertil
             var shapeMap = await ServicoArquivoShapeFile.Ler(openShapeFileDialog, ShapeType.Polygon).WithSync();
             if (shapeMap != null && shapeMap.ShapeType == ShapeType.Polygon && shapeMap.Shapes.Count > 0)
             {
-                var listOfPolyline = shapeMap.Shapes.OfType<PolygonShape>().ToList();
-                if (listOfPolyline.Count == 0)
+                var poligonos = shapeMap.Shapes.OfType<PolygonShape>().ToList();
+                if (poligonos.Count == 0)
                 {
                     await MessageDialog.ShowAsync(StringsFertil.PopUpAtencaoDoseShapeNaoTemPoligonos, StringsFertil.PopupTesteTitle, EventLevel.Alert, MessageDialogResult.OK).WithSync();
                     return;

@@ -363,7 +363,7 @@ namespace Solribex.Maquina.Controladores.AplicativoFertil.ModeloApresentacao
                 //Cria os intervalos de magnitudes e a legenda
                 legenda = new LegendaAscendingCustomStrategyFertil(new Color(255, 0, 255, 0), new Color(255, 255, 0, 0), doseMin, doseMax > doseMin ? doseMax : doseMin + 1, 0, NumDivisoes, true);
 
-                var rangesDy = legenda.GetRanges().ToArray();
+                var ranges = legenda.GetRanges().ToArray();
                 Int32 contaRanges = 0;
                 foreach (Polygon2D p in polygons)
                 {
@@ -371,9 +371,9 @@ namespace Solribex.Maquina.Controladores.AplicativoFertil.ModeloApresentacao
 
                     await Bus.Send(new CadastrarPoligonoImutavel(identidadeMapaLayerImutavel, p, doseQueEstaNoPoligono)).WithSync();
 
-                    for (Int32 i = 0; i < rangesDy.Length; i++)
+                    for (Int32 i = 0; i < ranges.Length; i++)
                     {
-                        if (doseQueEstaNoPoligono >= rangesDy[i].StartRange && (doseQueEstaNoPoligono < rangesDy[i].EndRange || i == rangesDy.Length - 1))
+                        if (doseQueEstaNoPoligono >= ranges[i].StartRange && (doseQueEstaNoPoligono < ranges[i].EndRange || i == ranges.Length - 1))
                         {
                             Single area = (Single)p.Area() / 10000f; //Area em hectares
                             AreasRanges[i] += area;
@@ -402,17 +402,17 @@ namespace Solribex.Maquina.Controladores.AplicativoFertil.ModeloApresentacao
                     }
                 }
 
-                for (Int32 i = 0; i < rangesDy.Length; i++)
+                for (Int32 i = 0; i < ranges.Length; i++)
                 {
                     ItemLegenda item = new ItemLegenda
                     {
-                        Color = rangesDy[i].Color,
+                        Color = ranges[i].Color,
                         Value = AreasRanges[i],
                         Percentage = Porcentagens[i],
-                        RangeStart = rangesDy[i].StartRange,
-                        RangeEnd = rangesDy[i].EndRange,
+                        RangeStart = ranges[i].StartRange,
+                        RangeEnd = ranges[i].EndRange,
                         IsFirstItem = (i == 0),
-                        IsLastItem = (i == (rangesDy.Length - 1)),
+                        IsLastItem = (i == (ranges.Length - 1)),
                     };
 
                     items.Add(item);

@@ -294,7 +294,7 @@ public class ModeloApresentacaoMapaShape : PresentationModelBase<ConfiguracaoPro
     }
 
     /// <summary>
-    ///		Encontra colunas numéricas em um DataTable.
+    ///		Encontra as colunas numéricas de um shape.
     /// </summary>
     private static List<string> FindNumericColumns(ColumnCollection columns)
     {
@@ -407,16 +407,16 @@ public class ModeloApresentacaoMapaShape : PresentationModelBase<ConfiguracaoPro
         Point2D bottomRightPoint2D =
             bottomRight.ToUtm(CurrentUtmZone).ToMetrePoint();
 
-        // promeiro achar o tamanho em metros do mapa
+        // primeiro achar o tamanho em metros do mapa
         Rectangle2D shapeRectangle = new Rectangle2D(
             ref topLeftPoint2D,
             ref bottomRightPoint2D);
 
         double widthMap = shapeRectangle.Width;
         double heightMap = shapeRectangle.Height;
-        double mapDiagonal = Math.Max(heightMap, widthMap) / 3;
+        double distanciaMinima = Math.Max(heightMap, widthMap) / 3;
 
-        MapConfiguration mapConfiguration = new(50, (float)mapDiagonal, 1, 1);
+        MapConfiguration mapConfiguration = new(50, (float)distanciaMinima, 1, 1);
 
         await Bus.Send(new ConfigurarMapa(identidadeMapa, mapConfiguration)).NoSync();
 
@@ -435,7 +435,7 @@ public class ModeloApresentacaoMapaShape : PresentationModelBase<ConfiguracaoPro
                 false)).NoSync();
         }
 
-        // preencher os polygonos
+        // preencher os polígonos
         List<string> numericColumns = FindNumericColumns(shapeMap.Columns);
         PolygonShape shapeFile = shapeMap.Shapes.OfType<PolygonShape>().First();
         sensores.Clear();

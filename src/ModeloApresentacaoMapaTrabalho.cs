@@ -797,8 +797,8 @@ public partial class ModeloApresentacaoMapaTrabalho : ModeloApresentacaoControla
 
 		foreach (var nearestNeighbor in neighbourEnumerator)
 		{
-			var shape = this.dadosTelemetrias[(int)nearestNeighbor.Value.ID];
-			var polygon = shape.Polygon;
+			var dado = this.dadosTelemetrias[(int)nearestNeighbor.Value.ID];
+			var polygon = dado.Polygon;
 
 			if (!polygon.IsAt(center))
 			{

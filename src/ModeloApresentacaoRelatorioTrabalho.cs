@@ -15,7 +15,7 @@ public partial class ModeloApresentacaoRelatorioTrabalho
     private Maquina.Cadastro.ServicoAplicacao.DominioControlador.ModuloFertil.Indicadores.IndicadoresFertil indicadoresAtual = new();
 
     /// <summary>
-    /// Gets a ObservableCollection of string representing the general observable list.
+    /// The report's choices: the current session or the whole work.
     /// </summary>
     public ObservableCollection<string> ListaGeral { get; } = new ObservableCollection<string>
     {
@@ -35,7 +35,6 @@ public partial class ModeloApresentacaoRelatorioTrabalho
 
     /// <summary>
     /// Obtém o valor do atributo <see cref="TrabalhadoPorcentagem"/>
-    /// Gets or sets the WorkedPercentage string value.
     /// </summary>
     public string TrabalhadoPorcentagem
     {
@@ -56,7 +55,6 @@ public partial class ModeloApresentacaoRelatorioTrabalho
 
     /// <summary>
     /// Obtém o valor do atributo <see cref="EscolhaGeral"/>
-    /// Gets or sets the GeneralString.
     /// </summary>
     public string EscolhaGeral
     {
@@ -77,7 +75,7 @@ public partial class ModeloApresentacaoRelatorioTrabalho
     private string emTransladoPorcentagem = string.Empty;
 
     /// <summary>
-    /// Gets or sets the InTransitPercentage string value.
+    /// The share of the time in transit, as text.
     /// </summary>
     public string EmTransladoPorcentagem
     {
@@ -97,7 +95,7 @@ public partial class ModeloApresentacaoRelatorioTrabalho
     private string paradoPorcentagem = string.Empty;
 
     /// <summary>
-    /// Gets or sets the IdlePercentage string value.
+    /// The share of the idle time, as text.
     /// </summary>
     public string ParadoPorcentagem
     {
@@ -117,7 +115,7 @@ public partial class ModeloApresentacaoRelatorioTrabalho
     private string nomeDoTrabalhoSelecionado = string.Empty;
 
     /// <summary>
-    /// Gets or sets the SelectedWorkName string value.
+    /// The name of the selected work.
     /// </summary>
     public string NomeDoTrabalhoSelecionado
     {
@@ -157,7 +155,7 @@ public partial class ModeloApresentacaoRelatorioTrabalho
         0f);
 
     /// <summary>
-    /// Gets or sets the Indicators object value.
+    /// The indicators shown: those of the current session or of the whole work.
     /// </summary>
     public Maquina.Cadastro.ServicoAplicacao.DominioControlador.ModuloFertil.Indicadores.IndicadoresFertil Indicadores
     {

@@ -10,7 +10,7 @@ public class Quantil : LegendWithPaint
 
     public Quantil(IEnumerable<float> values)
     {
-        int Colors = 6;
+        int quantidadeCores = 6;
         List<float> ordenado = values.OrderBy(v => v).ToList();
         int total = ordenado.Count;
 
@@ -21,11 +21,11 @@ public class Quantil : LegendWithPaint
         int Cgreen = 0;
         int Cblue = 0;
 
-        if (Colors > 1)
+        if (quantidadeCores > 1)
         {
-            Cred = (maxColor.Red - minColor.Red) / (Colors - 1);
-            Cgreen = (maxColor.Green - minColor.Green) / (Colors - 1);
-            Cblue = (maxColor.Blue - minColor.Blue) / (Colors - 1);
+            Cred = (maxColor.Red - minColor.Red) / (quantidadeCores - 1);
+            Cgreen = (maxColor.Green - minColor.Green) / (quantidadeCores - 1);
+            Cblue = (maxColor.Blue - minColor.Blue) / (quantidadeCores - 1);
         }
 
         int index = (int)(total * 0.05);
