@@ -215,7 +215,7 @@ namespace Solribex.Maquina.Controladores.AplicativoFertil.ModeloApresentacao
             }
 
             await MessageDialog.ShowAsync(
-                    StringsFertil.ConfiguracoesSalvas ?? "", StringsFertil.Sucesso, EventLevel.Error)
+                    StringsFertil.ConfiguracoesSalvas ?? "", StringsFertil.Sucesso, EventLevel.Information)
                 .WithSync();
 
             Produto1.Alterado = false;

@@ -116,6 +116,7 @@ public class ModeloApresentacaoDoseTeorica : ModeloApresentacaoControladorFertil
 
         if (ModeloControlador.SessaoDoDispositivo.Comando.IdentidadeTrabalho == null)
         {
+            BordeTravarShown = false;
             await MessageDialog.ShowAsync(StringsFertil.IdentidadeDoTrabalhoInvalida, StringsFertil.Erro, EventLevel.Alert, MessageDialogResult.OK).WithSync();
             return;
         }
@@ -226,6 +227,12 @@ public class ModeloApresentacaoDoseTeorica : ModeloApresentacaoControladorFertil
                     {
                         trabalhoPorAplicacao.InformacaoPlanejamento = informacaoSerializada;
                     }
+                }
+                else
+                {
+                    BordeTravarShown = false;
+                    await MessageDialog.ShowAsync(StringsFertil.ErroAoSalvarConfiguracaoDeDoseTeorica, avisoSerializacao.ToString(), EventLevel.Alert, MessageDialogResult.OK).WithSync();
+                    return false;
                 }
             }
 

@@ -239,6 +239,8 @@ public class ModeloApresentacaoListaDeAlarmes : ModeloApresentacaoControladorFer
                 PaginacaoAlarmes.Add(item);
             }
         }
+
+        NenhumAlarmeGerado = PaginacaoAlarmes.Count == 0;
     }
     #endregion
 
@@ -288,6 +290,8 @@ public class ModeloApresentacaoListaDeAlarmes : ModeloApresentacaoControladorFer
     private async Task ObterAlarmes(IdentidadeDispositivo identidadeDispositivo, IdentidadeTrabalho identidadeTrabalho, IdentidadeTipoAplicacao identidadeTipoAplicacao)
     {
         listTodasAlarmes.Clear();
+        listaTodosAlarmesAtual.Clear();
+        identidadeSessaoDeTrabalho = new IdentidadeSessaoDeTrabalho();
 
         var comandoObterTodosAlarmes = new ObterTodasApontamentosAlarmePorTrabalhoPorAplicacao(identidadeDispositivo, new IdentidadeTrabalhoPorAplicacao(identidadeTrabalho, identidadeTipoAplicacao), inicioPagina: 0, tamanhoPagina: int.MaxValue);
         var retornoObterTodosAlarmes = await bus.Send(comandoObterTodosAlarmes);
@@ -302,6 +306,10 @@ public class ModeloApresentacaoListaDeAlarmes : ModeloApresentacaoControladorFer
                         TiposDeAlarme.Add(listTodasAlarmes[^1].Name);
                 }
             }
+        }
+        else
+        {
+            await MessageDialog.ShowAsync(avisos.ToString(), StringsFertil.Erro, EventLevel.Error);
         }
 
         var comandoObterTodosAlarmesResumidos = new ObterTodasApontamentosAlarmeResumidoPorTrabalhoPorAplicacao(identidadeDispositivo, new IdentidadeTrabalhoPorAplicacao(identidadeTrabalho, identidadeTipoAplicacao), inicioPagina: 0, tamanhoPagina: int.MaxValue);
@@ -318,6 +326,10 @@ public class ModeloApresentacaoListaDeAlarmes : ModeloApresentacaoControladorFer
                 }
             }
         }
+        else
+        {
+            await MessageDialog.ShowAsync(avisosResumidos.ToString(), StringsFertil.Erro, EventLevel.Error);
+        }
 
         listTodasAlarmes = listTodasAlarmes.OrderByDescending(ParseDateTime).ToList();
 
@@ -332,7 +344,6 @@ public class ModeloApresentacaoListaDeAlarmes : ModeloApresentacaoControladorFer
 
         if (!identidadeSessaoDeTrabalho.IsNull())
         {
-            listaTodosAlarmesAtual.Clear();
             for (int i = 0; i < listTodasAlarmes.Count; i++)
             {
                 if (listTodasAlarmes[i].IdentidadeSessaoDeTrabalho == identidadeSessaoDeTrabalho)
@@ -379,11 +390,11 @@ public class ModeloApresentacaoListaDeAlarmes : ModeloApresentacaoControladorFer
         if (notification.ApontamentoAlarme.Identidade.IdentidadeDispositivoAplicando.IdentidadeTipoAplicacao != FabricaIdentidadeTipoAplicacao.Fertil)
             return;
 
+        await ContextSwitcher.SwitchTo(synchronizationContext);
         listTodasAlarmes.Insert(0, new AlarmData(notification.ApontamentoAlarme.Identidade.IdentidadeAlarme, notification.ApontamentoAlarme.Identidade.DataHora.ToDateTime(), false, notification.ApontamentoAlarme.IdentidadeSessao));//false
         if(identidadeSessaoDeTrabalho == notification.ApontamentoAlarme.IdentidadeSessao)
             listaTodosAlarmesAtual.Insert(0, new AlarmData(notification.ApontamentoAlarme.Identidade.IdentidadeAlarme, notification.ApontamentoAlarme.Identidade.DataHora.ToDateTime(), false, notification.ApontamentoAlarme.IdentidadeSessao));
 
-        await ContextSwitcher.SwitchTo(synchronizationContext);
         if (!TiposDeAlarme.Contains(listTodasAlarmes[0].Name))
         {
             TiposDeAlarme.Add(listTodasAlarmes[0].Name);
@@ -400,11 +411,11 @@ public class ModeloApresentacaoListaDeAlarmes : ModeloApresentacaoControladorFer
         if (notification.ApontamentoAlarmeResumido.Identidade.IdentidadeDispositivoAplicando.IdentidadeTipoAplicacao != FabricaIdentidadeTipoAplicacao.Fertil)
             return;
 
+        await ContextSwitcher.SwitchTo(synchronizationContext);
         listTodasAlarmes.Insert(0, new AlarmData(notification.ApontamentoAlarmeResumido.Identidade.IdentidadeAlarme, notification.ApontamentoAlarmeResumido.Identidade.DataHora.ToDateTime(), true, notification.ApontamentoAlarmeResumido.IdentidadeSessao));//true
         if (identidadeSessaoDeTrabalho == notification.ApontamentoAlarmeResumido.IdentidadeSessao)
             listaTodosAlarmesAtual.Insert(0, new AlarmData(notification.ApontamentoAlarmeResumido.Identidade.IdentidadeAlarme, notification.ApontamentoAlarmeResumido.Identidade.DataHora.ToDateTime(), true, notification.ApontamentoAlarmeResumido.IdentidadeSessao));
 
-        await ContextSwitcher.SwitchTo(synchronizationContext);
         if (!TiposDeAlarme.Contains(listTodasAlarmes[0].Name))
         {
             TiposDeAlarme.Add(listTodasAlarmes[0].Name);

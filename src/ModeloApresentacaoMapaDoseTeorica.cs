@@ -280,6 +280,7 @@ namespace Solribex.Maquina.Controladores.AplicativoFertil.ModeloApresentacao
                     minX = polygon0.PolyLine2D.Points.Min(p => p.X);
                     maxX = polygon0.PolyLine2D.Points.Max(p => p.X);
                 }
+                await ContextSwitcher.SwitchTo(SynchronizationContext);
                 polygons.Clear();
                 doses.Clear();
                 items.Clear();

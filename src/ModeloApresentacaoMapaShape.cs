@@ -438,6 +438,7 @@ public class ModeloApresentacaoMapaShape : PresentationModelBase<ConfiguracaoPro
         // preencher os polígonos
         List<string> numericColumns = FindNumericColumns(shapeMap.Columns);
         PolygonShape shapeFile = shapeMap.Shapes.OfType<PolygonShape>().First();
+        await ContextSwitcher.SwitchTo(SynchronizationContext);
         sensores.Clear();
         legendas.Clear();
         areasRanges.Clear();
@@ -484,7 +485,7 @@ public class ModeloApresentacaoMapaShape : PresentationModelBase<ConfiguracaoPro
                     await Bus.Send
                     (
                         new CadastrarPoligonoImutavel(layersSensores[i], polygonUtm, valorSensor)
-                    ).NoSync();
+                    ).WithSync();
                 }
 
                 treeNode2D.AddPoint(new PolygonKdTreeElement(polygonUtm, (uint)polygons.Count));

@@ -320,6 +320,7 @@ public partial class ModeloApresentacaoMapaTrabalho : ModeloApresentacaoControla
 						if (!await CadastrarMapa()
 							.WithSync())
 						{
+							this.Carregando = false;
 							return;
 						}
 
@@ -839,6 +840,7 @@ public partial class ModeloApresentacaoMapaTrabalho : ModeloApresentacaoControla
 			this.Velocidade = this.dadosTelemetrias[(int)nearestNeighbor.Value.ID].Velocidade;
 
 			this.PopupIsVisible = true;
+			return;
 		}
 
 		Debug.WriteLine(@"Outside shape: " + onMapPosition);

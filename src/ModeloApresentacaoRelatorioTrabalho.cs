@@ -252,6 +252,9 @@ public partial class ModeloApresentacaoRelatorioTrabalho
                 null,
                 View.EventLevel.Critical,
                 View.MessageDialogResult.Ok);
+
+            await TaskComandoVoltar();
+
             return;
         }
 

@@ -42,7 +42,7 @@ public class DoseSensoresTestes
         await Salvar(dose);
 
         Assert.Equal(new ComandoDoses(120, 80, 0, false), operacao.ModeloControlador.ComandoAtual);
-        Assert.Equal(new MensagemExibida(StringsFertil.ConfiguracoesSalvas, StringsFertil.Sucesso, EventLevel.Error), terminal.Mensagens.Exibidas.Single());
+        Assert.Equal(new MensagemExibida(StringsFertil.ConfiguracoesSalvas, StringsFertil.Sucesso, EventLevel.Information), terminal.Mensagens.Exibidas.Single());
         Assert.False(dose.Produto1.Alterado || dose.Produto2.Alterado);
 
         // Sem nada alterado, salvar não manda de novo as doses da tela por cima do que a operação comandou depois.

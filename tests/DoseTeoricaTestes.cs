@@ -170,6 +170,7 @@ public class DoseTeoricaTestes
         _ = terminal.Resolver<AplicativoFertilizacao>().ConfiguracaoOperacao();
         var semTrabalho = await terminal.EsperarTela<ModeloApresentacaoDoseTeorica>();
         await TerminalDeTeste.Esperar(() => terminal.Mensagens.Exibidas.Any(m => m.Texto == StringsFertil.IdentidadeDoTrabalhoInvalida));
+        Assert.False(semTrabalho.BordeTravarShown);
         await terminal.Navegacao.PopAsync(semTrabalho, Void.Value);
 
         var sessao = terminal.Resolver<SessaoDoDispositivoCorrente>();

@@ -45,6 +45,9 @@ public class LegendasTestes
         Assert.Equal([Color.FromArgb(0, 0, 255), Color.FromArgb(0, 255, 0), Color.FromArgb(255, 0, 0)], Cores(legenda));
         Assert.Equal(Color.FromArgb(0, 255, 0), legenda.GetColor(5));
         Assert.Equal(Magenta, legenda.GetColor(-1));
+
+        // somando os passos em float, o fim da última faixa ficaria abaixo do máximo (0.9999999)
+        Assert.Equal(Color.FromArgb(255, 0, 0), new SameRange([0.1f, 0.5f, 1f], 3).GetColor(1f));
     }
 
     [Fact]

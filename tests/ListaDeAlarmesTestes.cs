@@ -1,12 +1,15 @@
 using Solribex.Dominio.Mensagens.ModuloCapacidade.Dados;
 using Solribex.Framework.Modelo.Dados;
 using Solribex.Maquina.Apresentacao.ModeloApresentacao.GerenciarAplicativo.Aplicativos;
+using Solribex.Maquina.Cadastro.ModeloAplicacao.DominioControlador.Controladores;
 using Solribex.Maquina.Controladores.ControladorFertil.ModeloApresentacao;
 using Solribex.Maquina.Controladores.ControladorFertil.ModeloApresentacao.Base;
 using Solribex.Maquina.Mensagens.ModuloControlador.TiposAplicacao.Dados;
+using Solribex.Maquina.Mensagens.ModuloOperacao.ApontamentosAlarme;
 using Solribex.Maquina.Mensagens.ModuloOperacao.ApontamentosAlarme.Dados;
 using Solribex.Maquina.Mensagens.ModuloOperacao.ApontamentosAlarmeResumido.Dados;
 using Solribex.Maquina.Mensagens.ModuloOperacao.SessoesDeTrabalho.Dados;
+using Solribex.Maquina.Mensagens.ModuloOperacao.SessoesDoDispositivo.Dados;
 using Solribex.Presentation.View;
 using static Solribex.Maquina.Cadastro.ServicoAplicacao.DominioCapacidade.ModuloFertilizacao.ConfiguracaoAplicativos.IdentidadeConfiguracaoAplicativoFertilizacao;
 
@@ -104,7 +107,7 @@ public class ListaDeAlarmesTestes
     }
 
     [Fact]
-    public async Task Sem_trabalho_avisa_e_nao_carrega_sem_alarmes_diz_que_nenhum_foi_gerado()
+    public async Task Sem_trabalho_ou_com_trabalho_nao_guardado_avisa_sem_alarmes_diz_que_nenhum_foi_gerado()
     {
         using var terminal = new TerminalDeTeste();
         terminal.Configurar(Posicional_1_Grupo_1_Pulverizador);
@@ -115,6 +118,11 @@ public class ListaDeAlarmesTestes
         Assert.Equal(new MensagemExibida(StringsFertil.IdentidadeDoTrabalhoInvalida, StringsFertil.Erro, EventLevel.Error), terminal.Mensagens.Exibidas[0]);
         Assert.Equal((StringsFertil.ApresentacaoRelatorioSessaoAtual, false), (semTrabalho.EscolhaGeral, semTrabalho.NenhumAlarmeGerado));
         await terminal.Navegacao.PopAsync(semTrabalho, Void.Value);
+
+        terminal.Resolver<SessaoDoDispositivoCorrente>().Sessao = new SessaoDoDispositivo(new(TerminalDeTeste.Dispositivo), new(TerminalDeTeste.Trabalho));
+        var naoGuardado = await AbrirRelatorio(terminal);
+        Assert.Equal(new MensagemExibida(AvisosApontamentoAlarme.TrabalhoNaoEncontrado.ToString(), StringsFertil.Erro, EventLevel.Error), terminal.Mensagens.Exibidas[1]);
+        await terminal.Navegacao.PopAsync(naoGuardado, Void.Value);
 
         terminal.AbrirTrabalho();
         var vazia = await AbrirRelatorio(terminal);
@@ -169,5 +177,7 @@ public class ListaDeAlarmesTestes
 
         lista.EscolhaGeral = StringsFertil.ApresentacaoRelatorioSessaoAtual;
         Assert.Equal(["Seção aberta", Tanque, Tanque, Motor, Tanque], lista.PaginacaoAlarmes.Select(a => a.Name));
+        lista.TipoDeAlarmeSelecionado = "Sobrecarga";
+        Assert.True(lista.NenhumAlarmeGerado);
     }
 }

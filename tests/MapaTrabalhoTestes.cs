@@ -1,6 +1,8 @@
 using System.Numerics;
 using Solribex.Dominio.Mensagens.ModuloCapacidade.Dados;
+using Solribex.Framework.Aplicacao.Messaging;
 using Solribex.Mapa;
+using Solribex.Mapa.Mensagens.Mapas;
 using Solribex.Maquina.Apresentacao.ModeloApresentacao.GerenciarAplicativo.Aplicativos;
 using Solribex.Maquina.Controladores.AplicativoFertil.ModeloApresentacao.Legendas;
 using Solribex.Maquina.Controladores.ControladorFertil.ModeloApresentacao;
@@ -49,7 +51,8 @@ public class MapaTrabalhoTestes
         [
             Secao(0, (ErroDaDoseP1, 2), (DoseRealP1, 100), (RpmRealP1, 30), (ErroDaDoseP2, 1), (DoseRealP2, 200), (RpmRealP2, 40), (Velocidade, 6)),
             Secao(1, (ErroDaDoseP1, 8), (DoseRealP1, 110), (RpmRealP1, 31), (ErroDaDoseP2, 2), (DoseRealP2, 210), (RpmRealP2, 41), (Velocidade, 7)),
-            Secao(2, (ErroDaDoseP1, 5), (DoseRealP1, 120), (RpmRealP1, 32), (ErroDaDoseP2, 3), (DoseRealP2, 220), (RpmRealP2, 42), (Velocidade, 8))
+            Secao(2, (ErroDaDoseP1, 5), (DoseRealP1, 120), (RpmRealP1, 32), (ErroDaDoseP2, 3), (DoseRealP2, 220), (RpmRealP2, 42), (Velocidade, 8)),
+            Secao(1, (ErroDaDoseP1, 8), (DoseRealP1, 110), (RpmRealP1, 31), (ErroDaDoseP2, 2), (DoseRealP2, 210), (RpmRealP2, 41), (Velocidade, 7)) // passada de novo sobre a 1
         ]));
 
         var relatorio = terminal.Resolver<AplicativoFertilizacao>().RelatorioMapa();
@@ -63,9 +66,9 @@ public class MapaTrabalhoTestes
         var mapa = terminal.Resolver<ServicoMapa3D>().Mapas.Single();
         var layers = mapa.LayersImutaveis;
         Assert.Equal(10, layers.Count);
-        Assert.Equal([2f, 8f, 5f], layers[0].Poligonos.Select(p => p.Valor));
-        Assert.Equal([200f, 210f, 220f], layers[4].Poligonos.Select(p => p.Valor));
-        Assert.Equal([6f, 7f, 8f], layers[9].Poligonos.Select(p => p.Valor));
+        Assert.Equal([2f, 8f, 5f, 8f], layers[0].Poligonos.Select(p => p.Valor));
+        Assert.Equal([200f, 210f, 220f, 210f], layers[4].Poligonos.Select(p => p.Valor));
+        Assert.Equal([6f, 7f, 8f, 7f], layers[9].Poligonos.Select(p => p.Valor));
         Assert.Equal(new Point2D(0, 0), layers[0].Poligonos[0].Poligono.PolyLine2D.Points[0]);
         Assert.Equal([layers[0]], mapa.LayersVisiveis);
         Assert.IsType<NaturalJenkBreaks>(layers[0].Legenda);
@@ -74,8 +77,10 @@ public class MapaTrabalhoTestes
         Assert.True(mapa.Camera.VistaAerea);
 
         var clique = CentroDaSecao(1);
+        var redesenhos = mapa.Redesenhos;
         controle.Clicar(clique);
         await TerminalDeTeste.Esperar(() => tela.PopupIsVisible);
+        Assert.Equal(redesenhos + 1, mapa.Redesenhos); // um só desenho, mesmo com duas seções no ponto
         Assert.Equal((110f, 8f, 31f, 7f), (tela.DoseReal, tela.ErroDaDose, tela.RPM, tela.Velocidade));
         Assert.Equal(new Point2D(clique.X, clique.Y), mapa.LayersMutaveis.Single().Imagens.Single().Posicao);
 
@@ -99,7 +104,7 @@ public class MapaTrabalhoTestes
     }
 
     [Fact]
-    public async Task Sem_trabalho_na_sessao_o_mapa_fica_vazio_e_pede_o_popup_de_erro()
+    public async Task Sem_trabalho_na_sessao_o_mapa_fica_vazio_e_pede_o_popup_de_erro_e_um_controle_de_outro_mapa_avisa_sem_travar()
     {
         using var terminal = new TerminalDeTeste();
         terminal.Configurar(Posicional_Isobus);
@@ -115,5 +120,12 @@ public class MapaTrabalhoTestes
         Assert.Equal((StringsFertil.Erro, StringsFertil.IdentidadeDoTrabalhoInvalida), erro);
         Assert.False(tela.Carregando);
         Assert.Empty(terminal.Resolver<ServicoMapa3D>().Mapas.Single().LayersImutaveis);
+
+        var deOutroMapa = new ControleMapa3D();
+        await terminal.Resolver<Bus>().Send(new CadastrarMapa(deOutroMapa));
+        tela.Mapa3DInterface = deOutroMapa;
+        await TerminalDeTeste.Esperar(() => terminal.Mensagens.Exibidas.Count == 1);
+        Assert.Equal(StringsFertil.NaoFoiPossivelCadastrarOMapa, terminal.Mensagens.Exibidas[0].Texto);
+        await TerminalDeTeste.Esperar(() => !tela.Carregando);
     }
 }

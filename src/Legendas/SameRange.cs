@@ -19,7 +19,7 @@ public class SameRange : LegendWithPaint
         List<Tuple<float, float>> classes = new List<Tuple<float, float>>();
         for (int i = 0; i < numberOfClasses; i++)
         {
-            classes.Add(new Tuple<float, float>(valueStart, valueStart + difference));
+            classes.Add(new Tuple<float, float>(valueStart, i == numberOfClasses - 1 ? valueMax : valueStart + difference));
             valueStart += difference;
         }
 
